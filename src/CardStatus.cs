@@ -1,0 +1,12 @@
+/// <summary>
+/// Available is zero, so it is the default value of a CardStatus.
+/// </summary>
+public enum CardStatus
+{
+	Available,
+	Shown,
+	Cooldown,
+	Moved,
+	Deploying,
+	NotAvailable
+}

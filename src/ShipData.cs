@@ -1,0 +1,11 @@
+using System;
+
+/// <summary>
+/// Network form is shipName, then a ushort-counted card array.
+/// </summary>
+[Serializable]
+public struct ShipData
+{
+	public string shipName;
+    public CardData[] cardDatas;
+}
