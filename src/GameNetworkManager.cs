@@ -60,7 +60,7 @@ public class GameNetworkManager : NetworkManager {
 	{
 		Debug.Log ("GameNetworkManager.ServerAddPlayer()");
 		matchStateController = FindObjectOfType<MatchStateController> ();
-		if (matchStateController.status == MatchStatus.NotStarted) {
+		if (matchStateController.status == MatchStatus.Ready) {
 			if (!PlayfabServerSettings.Instance.isPlayFabRun) {
 				AddPlayer (conn, playerControllerId);
 			}
@@ -189,7 +189,7 @@ public class GameNetworkManager : NetworkManager {
 		if (player != null) {
 			clientInfos.Remove (player);
 		}
-		if (matchStateController.status == MatchStatus.NotStarted) {
+		if (matchStateController.status == MatchStatus.Ready) {
 			StartCoroutine(FindObjectOfType<MatchSceneController> ().InitiateResetServer ());
 		}
 	}

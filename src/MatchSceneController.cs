@@ -281,7 +281,7 @@ public class MatchSceneController : MonoBehaviour {
         isServer = true;
         // If the game is not waiting for players to join, don't allow new players to join
 
-        if (matchStateController.status != MatchStatus.WaitingToStart)
+        if (matchStateController.status != MatchStatus.Ready)
         {
             Debug.LogWarning("Can't accept new player into match since match status is: " + matchStateController.status);
             return;

@@ -1,3 +1,4 @@
+using Unity;
 using UnityEngine;
 using UnityEngine.Networking;
 
@@ -46,7 +47,7 @@ public class MatchStateCommunicationManager : NetworkBehaviour
     public void RecrodStateAndPropagateMatchStateToClient(MatchStateMsg matchStateMsg)
     {
         MatchPlaybackManager.instance.AddMatchStateMessage(matchStateMsg);
-        RpcAddMatchStateToQueue(matchStateMsg);
+        CallRpcAddMatchStateToQueue(matchStateMsg);
     }
     [ClientRpc]
     public void RpcAddMatchStateToQueue(MatchStateMsg matchStateMsg)
@@ -59,7 +60,7 @@ public class MatchStateCommunicationManager : NetworkBehaviour
     {
         Debug.Log("PropagateUnitStateToClient: " + unitStateMsg.type + " (" + unitStateMsg.playerID + ":" + unitStateMsg.unitID + ") @ " + unitStateMsg.matchTime.ToString("N3") + " currentMatchTime: " + controller.matchTime.ToString("N3"));
         MatchPlaybackManager.instance.AddUnitStateMessage(unitStateMsg);
-        RpcAddUnitStateToQueue(unitStateMsg);
+        CallRpcAddUnitStateToQueue(unitStateMsg);
     }
     [ClientRpc]
     public void RpcAddUnitStateToQueue(UnitStateMsg unitStateMsg)
@@ -100,5 +101,102 @@ public class MatchStateCommunicationManager : NetworkBehaviour
                 }
             }
         }
+    }
+
+    //********************
+    // Generated UNet code
+    //********************
+    private static int kRpcRpcAddMatchStateToQueue;
+    private static int kRpcRpcAddUnitStateToQueue;
+    private static int kRpcRpcStartMatch;
+
+    protected static void InvokeRpcRpcAddMatchStateToQueue(NetworkBehaviour obj, NetworkReader reader)
+    {
+        if (!NetworkClient.active)
+        {
+            Debug.LogError("RPC RpcAddMatchStateToQueue called on server.");
+            return;
+        }
+        ((MatchStateCommunicationManager)obj).RpcAddMatchStateToQueue(GeneratedNetworkCode._ReadMatchStateMsg_None(reader));
+    }
+
+    protected static void InvokeRpcRpcAddUnitStateToQueue(NetworkBehaviour obj, NetworkReader reader)
+    {
+        if (!NetworkClient.active)
+        {
+            Debug.LogError("RPC RpcAddUnitStateToQueue called on server.");
+            return;
+        }
+        ((MatchStateCommunicationManager)obj).RpcAddUnitStateToQueue(GeneratedNetworkCode._ReadUnitStateMsg_None(reader));
+    }
+
+    protected static void InvokeRpcRpcStartMatch(NetworkBehaviour obj, NetworkReader reader)
+    {
+        if (!NetworkClient.active)
+        {
+            Debug.LogError("RPC RpcStartMatch called on server.");
+            return;
+        }
+        ((MatchStateCommunicationManager)obj).RpcStartMatch(GeneratedNetworkCode._ReadArrayUInt32_None(reader), GeneratedNetworkCode._ReadArraySingle_None(reader));
+    }
+
+    public void CallRpcAddMatchStateToQueue(MatchStateMsg matchStateMsg)
+    {
+        if (!NetworkServer.active)
+        {
+            Debug.LogError("RPC Function RpcAddMatchStateToQueue called on client.");
+            return;
+        }
+        NetworkWriter networkWriter = new NetworkWriter();
+        networkWriter.Write((short)0);
+        networkWriter.Write((short)2);
+        networkWriter.WritePackedUInt32((uint)MatchStateCommunicationManager.kRpcRpcAddMatchStateToQueue);
+        networkWriter.Write(GetComponent<NetworkIdentity>().netId);
+        GeneratedNetworkCode._WriteMatchStateMsg_None(networkWriter, matchStateMsg);
+        SendRPCInternal(networkWriter, 0, "RpcAddMatchStateToQueue");
+    }
+
+    public void CallRpcAddUnitStateToQueue(UnitStateMsg unitStateMsg)
+    {
+        if (!NetworkServer.active)
+        {
+            Debug.LogError("RPC Function RpcAddUnitStateToQueue called on client.");
+            return;
+        }
+        NetworkWriter networkWriter = new NetworkWriter();
+        networkWriter.Write((short)0);
+        networkWriter.Write((short)2);
+        networkWriter.WritePackedUInt32((uint)MatchStateCommunicationManager.kRpcRpcAddUnitStateToQueue);
+        networkWriter.Write(GetComponent<NetworkIdentity>().netId);
+        GeneratedNetworkCode._WriteUnitStateMsg_None(networkWriter, unitStateMsg);
+        SendRPCInternal(networkWriter, 0, "RpcAddUnitStateToQueue");
+    }
+
+    public void CallRpcStartMatch(uint[] playerObjNetIds, float[] startTimes)
+    {
+        if (!NetworkServer.active)
+        {
+            Debug.LogError("RPC Function RpcStartMatch called on client.");
+            return;
+        }
+        NetworkWriter networkWriter = new NetworkWriter();
+        networkWriter.Write((short)0);
+        networkWriter.Write((short)2);
+        networkWriter.WritePackedUInt32((uint)MatchStateCommunicationManager.kRpcRpcStartMatch);
+        networkWriter.Write(GetComponent<NetworkIdentity>().netId);
+        GeneratedNetworkCode._WriteArrayUInt32_None(networkWriter, playerObjNetIds);
+        GeneratedNetworkCode._WriteArraySingle_None(networkWriter, startTimes);
+        SendRPCInternal(networkWriter, 0, "RpcStartMatch");
+    }
+
+    static MatchStateCommunicationManager()
+    {
+        kRpcRpcAddMatchStateToQueue = -1868427081;
+        NetworkBehaviour.RegisterRpcDelegate(typeof(MatchStateCommunicationManager), kRpcRpcAddMatchStateToQueue, new NetworkBehaviour.CmdDelegate(InvokeRpcRpcAddMatchStateToQueue));
+        kRpcRpcAddUnitStateToQueue = 1660596924;
+        NetworkBehaviour.RegisterRpcDelegate(typeof(MatchStateCommunicationManager), kRpcRpcAddUnitStateToQueue, new NetworkBehaviour.CmdDelegate(InvokeRpcRpcAddUnitStateToQueue));
+        kRpcRpcStartMatch = -1156179087;
+        NetworkBehaviour.RegisterRpcDelegate(typeof(MatchStateCommunicationManager), kRpcRpcStartMatch, new NetworkBehaviour.CmdDelegate(InvokeRpcRpcStartMatch));
+        NetworkCRC.RegisterBehaviour("MatchStateCommunicationManager", 0);
     }
 }

@@ -107,7 +107,7 @@ public class PlayerController : NetworkBehaviour
 	
 
         if (isServer == true) {
-            matchSceneController.InitializeServerPlayer(this);
+            matchSceneController.InitializeServerPlayer(this, 0);
             matchSceneController.matchStateController.OnPlayerControllerReady((id * 3) + 0);
             
             if (GameConstants.BUILD_MODE == BuildMode.Host) {
@@ -120,7 +120,7 @@ public class PlayerController : NetworkBehaviour
     public void StartClient() {
         Debug.Log("OnStartClient()");
         matchSceneController = FindObjectOfType<MatchSceneController>();
-        matchSceneController.InitializeClientPlayer(this);
+        matchSceneController.InitializeClientPlayer(this, 0);
         
         List<NetworkClient> clients = NetworkClient.allClients;
         Debug.Log("PlayerController() has " + clients.Count + " NetworkClients");

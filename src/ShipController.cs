@@ -171,7 +171,7 @@ public class ShipController : MonoBehaviour {
 
         energyPerSecond = 1f / 3f; // 1 energy every 3 seconds
 
-        if (GameConstants.HAND_TYPE == HandType.Fixed) {
+        if (GameConstants.HAND_TYPE == HandType.RandomHand) {
             numCardsInHand = GameConstants.CARDS_PER_HAND;
         }
         else if (GameConstants.HAND_TYPE == HandType.Cooldown) {
@@ -532,8 +532,8 @@ public class ShipController : MonoBehaviour {
 
             // The played card goes to the back of the 9-card order, which acts as the discard end.
             tempCardSortOrder[tempCardSortOrder.Count-1] = deployData.cardID;
-            if (GameConstants.HAND_TYPE == HandType.Fixed) {
-                // In a Fixed hand, only the cards behind the hand and preview are reshuffled. The
+            if (GameConstants.HAND_TYPE == HandType.RandomHand) {
+                // In a RandomHand hand, only the cards behind the hand and preview are reshuffled. The
                 // visible cards keep their places.
                 int shuffleStartIdx = numCardsInHand + GameConstants.NEXT_CARDS_SHOWN;
                 ShuffleCardOrder(shuffleStartIdx, (9-shuffleStartIdx), tempCardSortOrder);
@@ -640,7 +640,7 @@ public class ShipController : MonoBehaviour {
                     
                     Debug.Log ("ProcessUnitStateChange() " + unitController.idString + " type: " + unitStateMsg.type);
                     
-                    if (unitStateMsg.type == UnitStateMsg.MsgType.Move) {
+                    if (unitStateMsg.type == UnitStateMsg.MsgType.Location) {
                         // A Move carrying health of zero or less is treated as a death instead of
                         // a move.
                         if (unitStateMsg.health <= 0) {

@@ -19,9 +19,9 @@ public class TouchRestrictionController : MonoBehaviour
     {
         float x;
         float y;
-        // Column snaps both axes. Center ignores the input and always returns lane index 1, so
+        // Square snaps both axes. Center ignores the input and always returns lane index 1, so
         // LANE_Y_OFFSETS needs at least two entries. Any other type keeps x at 0 and snaps only y.
-        if(placementType == PlacementType.Column) {
+        if(placementType == PlacementType.Square) {
             x = GameConstants.COLUMN_X[FindClosestColumn(pos2D.x)];
             y = GameConstants.LANE_Y_OFFSETS[FindClosestLane(pos2D.y)];
         }

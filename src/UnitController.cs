@@ -318,7 +318,7 @@ public class UnitController : MonoBehaviour
         {
             // The marker is shown in single-player or on the host, and on a client only for ship
             // 0, matching the client checks in OnGUI and ShowHideIcon.
-            if (GameConstants.BUILD_MODE == BuildMode.Single
+            if (GameConstants.BUILD_MODE == BuildMode.SinglePlayer
                 || GameConstants.BUILD_MODE == BuildMode.Host
                 || shipID == 0)
             {

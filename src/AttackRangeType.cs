@@ -1,0 +1,8 @@
+/// <summary>
+/// Melee ranges touch the unit; Range marks a ranged attack (UnitController.hasRangeAttack).
+/// </summary>
+public enum AttackRangeType
+{
+    Melee,
+    Range
+}
