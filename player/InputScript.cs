@@ -21,6 +21,9 @@ public class InputScript
 {
     List<string[]> lines = new List<string[]>();
     int next;
+    // A mouse button change shows from the next frame on, so the lines after it wait until the
+    // frame that sees it has passed with the pointer where it was.
+    int waitUntilFrame;
 
     public static InputScript Load(string path)
     {
@@ -47,7 +50,7 @@ public class InputScript
 
     void Feed()
     {
-        while (next < lines.Count && At(lines[next]) <= Time.time) {
+        while (next < lines.Count && At(lines[next]) <= Time.time && Time.frameCount >= waitUntilFrame) {
             string[] line = lines[next++];
             Console.WriteLine("[Input] " + string.Join(" ", line));
             try {
@@ -58,7 +61,7 @@ public class InputScript
         }
     }
 
-    static void Perform(string[] line)
+    void Perform(string[] line)
     {
         switch (line[1]) {
         case "key":
@@ -80,6 +83,7 @@ public class InputScript
             Input.SetMousePosition(Camera.main.WorldToScreenPoint(world));
             if (line[1] != "move")
                 Input.SetMouseButton(0, line[1] == "press");
+            waitUntilFrame = Time.frameCount + 2;
             break;
         default:
             throw new ArgumentException("unknown input " + line[1]);

@@ -155,6 +155,7 @@ public partial class SceneBuilder
         Set(ship, "hpBarPrefab", energyBar);
 
         var card = Body(Prefab("Card"), 0.8f, 1f);
+        Child(card, "Unit").AddComponent<SpriteRenderer>();
         Child(card, "Cost").AddComponent<TextMesh>();
         card.AddComponent<CardController>();
         Set(ship, "cardPrefab", card);

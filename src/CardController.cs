@@ -2,8 +2,8 @@ using UnityEngine;
 
 /// <summary>
 /// A card in a ship's hand. The ship places it and sets its status; the local player drags an
-/// Available card onto a lane to deploy its unit. The card shows the unit's sprite and, on a child
-/// TextMesh, the energy cost.
+/// Available card onto a lane to deploy its unit. The card's own sprite is its face; the child
+/// named Unit shows the unit's sprite, and a child TextMesh the energy cost.
 /// </summary>
 public class CardController : MonoBehaviour, ITouchHandler {
 
@@ -35,9 +35,11 @@ public class CardController : MonoBehaviour, ITouchHandler {
             if (_status == CardStatus.Cooldown) {
                 cooldownTimer = GameConstants.UNIT_COOLDOWNS[unitData.coolDownTier];
                 cardRenderer.color = Color.gray;
+                unitSpriteRenderer.color = Color.gray;
             }
             else {
                 cardRenderer.color = Color.white;
+                unitSpriteRenderer.color = Color.white;
             }
 
             if (_status == CardStatus.NotAvailable) {
@@ -49,6 +51,7 @@ public class CardController : MonoBehaviour, ITouchHandler {
     ShipController shipController;
     InputManager inputManager;
     SpriteRenderer cardRenderer;
+    SpriteRenderer unitSpriteRenderer;
     Collider2D cardCollider;
     TextMesh energyCostText;
     GameObject touchRestrictionObj;
@@ -93,7 +96,8 @@ public class CardController : MonoBehaviour, ITouchHandler {
 
         // The card shows the unit's own sprite and its energy cost
         GameObject unitPrefab = AssetManagerController.assetManager.GetAssetGameObject(unitType.ToString());
-        cardRenderer.sprite = unitPrefab.GetComponent<SpriteRenderer>().sprite;
+        unitSpriteRenderer = transform.Find("Unit").GetComponent<SpriteRenderer>();
+        unitSpriteRenderer.sprite = unitPrefab.GetComponent<SpriteRenderer>().sprite;
         energyCostText = GetComponentInChildren<TextMesh>();
         energyCostText.text = unitData.energyCost.ToString();
 
@@ -180,6 +184,7 @@ public class CardController : MonoBehaviour, ITouchHandler {
     // The energy cost's object is switched as a whole, so its text goes with its renderer.
     public void EnableCardDisplay(bool _isEnabled) {
         cardRenderer.enabled = _isEnabled;
+        unitSpriteRenderer.enabled = _isEnabled;
         energyCostText.gameObject.SetActive(_isEnabled);
     }
 

@@ -50,6 +50,7 @@ public class GameNetworkManager : NetworkManager {
 		connectionConfig.NetworkDropThreshold =95;
 
 		clientInfos = new List<ClientStateInfo> ();
+		matchStateController = FindObjectOfType<MatchStateController> ();
 
 		//we manage the create player manually during playfab matches
 		autoCreatePlayer = !PlayfabServerSettings.Instance.isPlayFabRun;

@@ -784,7 +784,8 @@ public class ShipController : MonoBehaviour {
     }
 
     private void UpdateCardSortOrder(int[] newCardSortOrder) {
-        if (GameConstants.HAND_TYPE != HandType.Cooldown) {
+        // A Cooldown hand keeps the first order it is given, the server's at the match start.
+        if (GameConstants.HAND_TYPE != HandType.Cooldown || cardSortOrder == null) {
             List<int> tempCardSortOrder = new List<int>();
             for (int i = 0; i < newCardSortOrder.Length; i++) {
                 tempCardSortOrder.Add(newCardSortOrder[i]);

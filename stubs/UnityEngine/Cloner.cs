@@ -15,7 +15,8 @@ namespace UnityEngine
 		const int MaxDepth = 10;
 		static readonly Dictionary<Type, FieldInfo[]> s_Fields = new Dictionary<Type, FieldInfo[]>();
 
-		public static Object Instantiate(Object original, Transform parent, bool underParent, Vector3? position, Quaternion? rotation)
+		// parent null: a root at the original's world position, rotation and scale; else under parent with its local values.
+		public static Object Instantiate(Object original, Transform parent)
 		{
 			if (original is null) throw new ArgumentException("The Object you want to instantiate is null.");
 			if (original.m_Destroyed) throw new ArgumentException("The object of type '" + original.GetType().Name + "' has been destroyed but you are still trying to access it.");
@@ -29,7 +30,7 @@ namespace UnityEngine
 			foreach (KeyValuePair<Component, Component> pair in pairs) CopyFields(pair.Key, pair.Value, map, 0);
 
 			Transform t = copy.m_Transform;
-			if (underParent && parent != null)
+			if (parent is not null)
 			{
 				t.m_Parent = parent;
 				parent.m_Children.Add(t);
@@ -40,8 +41,6 @@ namespace UnityEngine
 				t.m_LocalRotation = source.m_Transform.rotation;
 				t.m_LocalScale = source.m_Transform.lossyScale;
 			}
-			if (position.HasValue) t.position = position.Value;
-			if (rotation.HasValue) t.rotation = rotation.Value;
 			EngineHost.RefreshHierarchy(copy);
 			return (Object)map[original];
 		}

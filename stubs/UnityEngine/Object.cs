@@ -57,33 +57,23 @@ namespace UnityEngine
 
 		public static Object Instantiate(Object original)
 		{
-			return Cloner.Instantiate(original, null, false, null, null);
+			return Cloner.Instantiate(original, null);
 		}
 
 		// The copy is placed under parent with the original's local position, rotation and scale.
 		public static Object Instantiate(Object original, Transform parent)
 		{
-			return Cloner.Instantiate(original, parent, true, null, null);
-		}
-
-		public static Object Instantiate(Object original, Vector3 position, Quaternion rotation)
-		{
-			return Cloner.Instantiate(original, null, false, position, rotation);
+			return Cloner.Instantiate(original, parent);
 		}
 
 		public static T Instantiate<T>(T original) where T : Object
 		{
-			return (T)Cloner.Instantiate(original, null, false, null, null);
+			return (T)Cloner.Instantiate(original, null);
 		}
 
 		public static T Instantiate<T>(T original, Transform parent) where T : Object
 		{
-			return (T)Cloner.Instantiate(original, parent, true, null, null);
-		}
-
-		public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object
-		{
-			return (T)Cloner.Instantiate(original, null, false, position, rotation);
+			return (T)Cloner.Instantiate(original, parent);
 		}
 
 		// Destroyed at the end of the frame (a GameObject with its children).

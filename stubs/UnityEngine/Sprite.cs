@@ -30,7 +30,6 @@ namespace UnityEngine
 
 		public Texture2D texture { get { return m_Texture; } }
 		public Rect rect { get { return m_Rect; } }
-		public float pixelsPerUnit { get { return m_PixelsPerUnit; } }
 
 		// In local units: the rect's size over pixelsPerUnit, placed so that the pivot is at the origin.
 		public Bounds bounds
