@@ -586,11 +586,10 @@ public class ShipController : MonoBehaviour {
         
         Debug.Log("AddToUnitStateQueue: " + unitStateMsg.type + " (" + shipID + ":" + unitStateMsg.unitID + ") @ " + unitStateMsg.matchTime.ToString("N3") + " currentMatchTime: " + matchStateController.matchTime.ToString("N3"));
         
-        // Sort unitStateQueue by matchTime
+        // Sort unitStateQueue by matchTime, latest first. A message earlier than every entry is
+        // appended at the end.
         int addIdx = unitStateQueue.Count;
-        // The loop stops before the last entry. A message earlier than every entry but the last is
-        // therefore appended at the end.
-        for (int i=0; i < unitStateQueue.Count-1; i++) {
+        for (int i=0; i < unitStateQueue.Count; i++) {
             if (unitStateMsg.matchTime >= unitStateQueue[i].matchTime) {
                 addIdx = i;
                 break;

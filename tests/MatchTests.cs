@@ -78,6 +78,7 @@ public class DedicatedServerTests : IClassFixture<DedicatedServerTests.Run>
             string port = Scratch.FreePort().ToString();
             string playFab = Scratch.Folder("playfab");
             server = new PlayerProcess("server", "--scene", "MatchScene", "--mode", "Offline", "--port", port, "--playfab-dir", playFab, "--speed", "10", "--duration", "400");
+            server.WaitFor("server started");
             winner = new PlayerProcess("winner", "--scene", "MatchScene", "--mode", "Client", "--port", port, "--playfab-dir", playFab, "--speed", "10", "--duration", "260", "--input", Examples.Script("match.txt"));
             loser = new PlayerProcess("loser", "--scene", "MatchScene", "--mode", "Client", "--port", port, "--playfab-dir", playFab, "--speed", "10", "--duration", "260", "--input", Examples.Script("idle.txt"));
             server.WaitFor("Resetting Server...", 120);

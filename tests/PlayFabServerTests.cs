@@ -29,8 +29,10 @@ public class PlayFabServerTests
         string output = Scratch.Folder("output");
         using (var server = new PlayerProcess("server", "--scene", "MatchScene", "--mode", "Offline", "--port", port.ToString(), "--playfab-dir", playFab, "--speed", "10", "--duration", "400",
             "-ServerHostDomain", "localhost", "-ServerHostPort", port.ToString(), "-OutputFilesDirectory", output))
-        using (var alice = new PlayerProcess("alice", "--mode", "Client", "--device-id", "alice", "--playfab-dir", playFab, "--matchmaker", "localhost:" + port, "--speed", "10", "--duration", "260", "--input", Examples.Script("playfab-client.txt")))
-        using (var bob = new PlayerProcess("bob", "--mode", "Client", "--device-id", "bob", "--playfab-dir", playFab, "--matchmaker", "localhost:" + port, "--speed", "10", "--duration", "260", "--input", IdleScript(output))) {
+        {
+            server.WaitFor("server started");
+            using var alice = new PlayerProcess("alice", "--mode", "Client", "--device-id", "alice", "--playfab-dir", playFab, "--matchmaker", "localhost:" + port, "--speed", "10", "--duration", "260", "--input", Examples.Script("playfab-client.txt"));
+            using var bob = new PlayerProcess("bob", "--mode", "Client", "--device-id", "bob", "--playfab-dir", playFab, "--matchmaker", "localhost:" + port, "--speed", "10", "--duration", "260", "--input", IdleScript(output));
             string aliceId = alice.WaitFor("logged in as").Split(' ').Last();
             string bobId = bob.WaitFor("logged in as").Split(' ').Last();
             server.WaitFor("ticket redeemed for player " + aliceId);
