@@ -15,6 +15,8 @@ public partial class SceneBuilder
     readonly Options options;
     readonly Dictionary<string, GameObject> assets = new Dictionary<string, GameObject>();
     readonly Dictionary<(float, float), Sprite> sprites = new Dictionary<(float, float), Sprite>();
+    GameObject handCardPrefab;
+    GameObject cardInfoPrefab;
 
     public SceneBuilder(Options _options)
     {
@@ -50,13 +52,15 @@ public partial class SceneBuilder
         Label(message, "Text", "");
         canvas.SetActive(true);
 
-        var handCard = Prefab("HandCard");
-        Label(handCard, "Cost", "");
-        handCard.AddComponent<Image>();
-        handCard.AddComponent<UICardDataHolder>().darknessCurve = AnimationCurve.Linear(0, 0, 1, 1);
-        handCard.AddComponent<HandCardBehaviour>();
+        if (handCardPrefab == null) {
+            handCardPrefab = Prefab("HandCard");
+            Label(handCardPrefab, "Cost", "");
+            handCardPrefab.AddComponent<Image>();
+            handCardPrefab.AddComponent<UICardDataHolder>().darknessCurve = AnimationCurve.Linear(0, 0, 1, 1);
+            handCardPrefab.AddComponent<HandCardBehaviour>();
+        }
         var manager = Root("DeckSelectionManager");
-        manager.AddComponent<DeckSelectionManager>().handCardPrefab = handCard;
+        manager.AddComponent<DeckSelectionManager>().handCardPrefab = handCardPrefab;
         manager.SetActive(true);
     }
 
@@ -253,7 +257,9 @@ public partial class SceneBuilder
 
     GameObject CardInfoPanelPrefab()
     {
-        var panel = Prefab("CardInfo");
+        if (cardInfoPrefab != null)
+            return cardInfoPrefab;
+        var panel = cardInfoPrefab = Prefab("CardInfo");
         panel.AddComponent<Canvas>();
         CardHolder(panel, "Card", new Vector3(300, 400, 0));
         Label(panel, "Title", "");
