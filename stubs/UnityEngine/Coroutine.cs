@@ -114,8 +114,6 @@ namespace UnityEngine
 			return true;
 		}
 
-		internal void Stop() { m_Done = true; }
-
 		// Resumes the coroutines whose wait is over (EngineHost calls this after Update).
 		internal static void StepAll()
 		{
@@ -138,12 +136,6 @@ namespace UnityEngine
 		{
 			foreach (Coroutine co in s_Running)
 				if (co.m_Owner == (object)owner) co.m_Done = true;
-		}
-
-		internal static void StopRoutine(MonoBehaviour owner, IEnumerator routine)
-		{
-			foreach (Coroutine co in s_Running)
-				if (co.m_Owner == (object)owner && co.m_Routine == routine) co.m_Done = true;
 		}
 
 		internal static void Reset()

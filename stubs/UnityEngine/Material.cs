@@ -1,4 +1,4 @@
-// Stand-in for Unity's Material (UnityEngine): a named set of shader float properties (SetFloat / GetFloat).
+// Stand-in for Unity's Material (UnityEngine): a named set of shader float properties (SetFloat).
 using System.Collections.Generic;
 
 namespace UnityEngine
@@ -19,12 +19,5 @@ namespace UnityEngine
 		}
 
 		public void SetFloat(string name, float value) { m_Floats[name] = value; }
-
-		// 0 for a property never set.
-		public float GetFloat(string name)
-		{
-			float value;
-			return m_Floats.TryGetValue(name, out value) ? value : 0f;
-		}
 	}
 }

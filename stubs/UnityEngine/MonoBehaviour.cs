@@ -23,21 +23,6 @@ namespace UnityEngine
 			return Coroutine.Start(this, routine);
 		}
 
-		public void StopCoroutine(Coroutine routine)
-		{
-			if (routine != null && routine.m_Owner == this) routine.Stop();
-		}
-
-		public void StopCoroutine(IEnumerator routine)
-		{
-			Coroutine.StopRoutine(this, routine);
-		}
-
-		public void StopAllCoroutines()
-		{
-			Coroutine.StopAll(this);
-		}
-
 		public static void print(object message)
 		{
 			Debug.Log(message);

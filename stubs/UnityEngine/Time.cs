@@ -18,7 +18,6 @@ namespace UnityEngine
 		public static float fixedDeltaTime { get; set; } = 0.02f;
 		public static int frameCount { get { return s_FrameCount; } }
 		// Wall-clock seconds since the process started.
-		public static float realtimeSinceStartup { get { return (float)s_Clock.Elapsed.TotalSeconds; } }
 
 		internal static void Reset()
 		{

@@ -22,7 +22,6 @@ namespace UnityEngine.Networking
 		}
 
 		// The internal buffer itself, valid up to Position.
-		public byte[] AsArray() { return m_Buffer; }
 
 		void Grow(int count)
 		{
