@@ -12,8 +12,6 @@ namespace UnityEngine.Networking
 
 		public NetworkReader(byte[] buffer) { m_Buffer = buffer; }
 
-		public NetworkReader(NetworkWriter writer) : this(writer.ToArray()) { }
-
 		// The size of the buffer, and the read position in it.
 		public int Length { get { return m_Buffer.Length; } }
 		public int Position { get { return m_Position; } }
