@@ -640,7 +640,7 @@ public class ShipController : MonoBehaviour {
                     Debug.Log ("ProcessUnitStateChange() " + unitController.idString + " type: " + unitStateMsg.type);
                     
                     if (unitStateMsg.type == UnitStateMsg.MsgType.Location) {
-                        // A Move carrying health of zero or less is treated as a death instead of
+                        // A Location carrying health of zero or less is treated as a death instead of
                         // a move.
                         if (unitStateMsg.health <= 0) {
                             unitController.Killed (false);

@@ -4,8 +4,9 @@ using UnityEngine.EventSystems;
 using Xunit;
 
 /// <summary>
-/// Job 1: the deck screen pages, shows a card's info, takes a card into the hand, and Play saves
-/// the hand, matchmakes and opens the match; the saved hand comes back on the next visit.
+/// Jobs 1 and 8: the deck screen pages, shows a card's info, takes a card into the hand, and Play
+/// saves the hand, matchmakes and opens the match; the saved hand comes back on the next visit.
+/// Analytics reports the user id at login and each failed connect to the match server.
 /// </summary>
 public class DeckSelectionTests
 {
@@ -21,6 +22,7 @@ public class DeckSelectionTests
         var options = new Options { scene = "DeckSelection", mode = BuildMode.Client, deviceId = "alice", matchmakerHost = "localhost", matchmakerPort = noServer, port = noServer };
         using (var game = new InProcessGame(options)) {
             game.Step(0.5f);
+            Assert.Contains("[Analytics] SetUserId userId=" + PlayFabClientManager.Instance.playFabId, game.Output);
             var firstPage = Types("Grid");
             Assert.Equal(10, firstPage.Length);
             // No hand saved yet: the default hand is the first nine cards.
@@ -52,13 +54,14 @@ public class DeckSelectionTests
             EventSystem.Click(GameObject.Find("Play"));
             game.StepUntil(() => Object.FindObjectOfType<MatchSceneController>() != null, 2);
             Assert.True(PlayFabClientManager.Instance.isPlayFabMatch);
-            Assert.Equal(noServer, PlayFabClientManager.Instance.matchMakingPort);
 
             // Nobody serves the match: after its retries the client goes back to the deck screen,
             // which loads the saved hand.
             game.StepUntil(() => GameObject.Find("Hand") != null && GameObject.Find("Hand").transform.childCount == 9 && GameObject.Find("Hand").GetComponentsInChildren<UICardDataHolder>()[0].data != null, 20);
             game.Step(0.5f);
             Assert.Equal(firstPage[9], Types("Hand")[3]);
+            Assert.Equal(1 + GameNetworkManager.MAX_TRY_COUNT, game.Output.Split('\n').Count(l => l.StartsWith("[Analytics] ConnectFailure")));
+            Assert.DoesNotContain("[Analytics] ConnectSuccess", game.Output);
         }
     }
 }

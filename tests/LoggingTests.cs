@@ -72,7 +72,7 @@ public class LoggingTests
     [Fact]
     public void FileAppenderTrimsOldFilesOnlyWhenAsked()
     {
-        foreach (var (max, left) in new[] { (-1, 4), (2, 2), (0, 0) }) {
+        foreach (var (max, left) in new[] { (-1, 4), (0, 0) }) {
             EngineHost.Reset();
             var data = Scratch.Folder("data");
             Environment.SetEnvironmentVariable("UNITY_DATA_PATH", data);

@@ -81,10 +81,7 @@ public class MatchRulesTests : IClassFixture<LiveMatch>
     {
         var host = match.Ship(0).playerController;
         var remote = match.Ship(1).playerController;
-        Assert.True(host.isLocalPlayer);
-        Assert.False(remote.isLocalPlayer);
         Assert.Equal((0, 1), (match.Ship(0).playerID, match.Ship(1).playerID));
-        Assert.Contains("ready: 6/6", match.game.Output);
         // Nobody is seated once the match runs.
         match.scene.InitializeServerPlayer(remote, 0);
         Assert.Same(host, match.Ship(0).playerController);

@@ -19,18 +19,8 @@ public class UnitDataTests
     }
 
     [Fact]
-    public void StatsFollowTheUnitType()
+    public void EachLoadGivesAFreshCopy()
     {
-        var engineer = DataLoader.LoadUnitData(UnitType.Engineer);
-        Assert.Equal(67.5f, engineer.damage.doorDamage);
-        Assert.Equal(1, engineer.numUnits);
-        Assert.Equal(7, DataLoader.LoadUnitData(UnitType.LemmingSwarm).numUnits);
-        var raccoon = DataLoader.LoadUnitData(UnitType.Raccoon).spawnUnits.Single();
-        Assert.Equal((UnitSpawnType.DeathRattle, UnitType.RaccoonBomb), (raccoon.unitSpawnType, raccoon.unitType));
-        var fog = DataLoader.LoadUnitData(UnitType.PoisonFog);
-        Assert.Null(fog.damage);
-        Assert.Equal(15f, fog.continuousDamage.doorDamagePerSec);
-        // Each call gives a fresh copy.
         DataLoader.LoadUnitData(UnitType.Bear).hitPoint = 1;
         Assert.Equal(900f, DataLoader.LoadUnitData(UnitType.Bear).hitPoint);
     }

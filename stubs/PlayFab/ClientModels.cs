@@ -5,13 +5,7 @@ namespace PlayFab.ClientModels
 {
     public enum Region
     {
-        USCentral,
-        USEast,
-        EUWest,
-        Singapore,
         Japan,
-        Brazil,
-        Australia,
     }
 
     public class LoginWithCustomIDRequest

@@ -1,4 +1,4 @@
-// Stand-in for Unity's BoxCollider2D (UnityEngine): a rectangle collider of the given size and offset.
+// Stand-in for Unity's BoxCollider2D (UnityEngine): a rectangle collider of the given size.
 namespace UnityEngine
 {
 	public sealed class BoxCollider2D : Collider2D

@@ -26,7 +26,6 @@ namespace UnityEngine
 
 		// Half the height of the view in world units.
 		public float orthographicSize { get { return m_OrthographicSize; } set { m_OrthographicSize = value; } }
-		public int pixelWidth { get { return ScreenWidth; } }
 		public int pixelHeight { get { return ScreenHeight; } }
 
 		// Screen pixels (0,0 bottom left) to world; z is the distance in front of the camera.

@@ -15,8 +15,8 @@ namespace UnityEngine
 		const int MaxDepth = 10;
 		static readonly Dictionary<Type, FieldInfo[]> s_Fields = new Dictionary<Type, FieldInfo[]>();
 
-		// parent null: a root at the original's world position, rotation and scale; else under parent with its local values.
-		public static Object Instantiate(Object original, Transform parent)
+		// A root at the original's world position, rotation and scale.
+		public static Object Instantiate(Object original)
 		{
 			if (original is null) throw new ArgumentException("The Object you want to instantiate is null.");
 			if (original.m_Destroyed) throw new ArgumentException("The object of type '" + original.GetType().Name + "' has been destroyed but you are still trying to access it.");
@@ -30,17 +30,9 @@ namespace UnityEngine
 			foreach (KeyValuePair<Component, Component> pair in pairs) CopyFields(pair.Key, pair.Value, map, 0);
 
 			Transform t = copy.m_Transform;
-			if (parent is not null)
-			{
-				t.m_Parent = parent;
-				parent.m_Children.Add(t);
-			}
-			else
-			{
-				t.m_LocalPosition = source.m_Transform.position;
-				t.m_LocalRotation = source.m_Transform.rotation;
-				t.m_LocalScale = source.m_Transform.lossyScale;
-			}
+			t.m_LocalPosition = source.m_Transform.position;
+			t.m_LocalRotation = source.m_Transform.rotation;
+			t.m_LocalScale = source.m_Transform.lossyScale;
 			EngineHost.RefreshHierarchy(copy);
 			return (Object)map[original];
 		}

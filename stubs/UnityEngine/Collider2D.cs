@@ -4,18 +4,11 @@ namespace UnityEngine
 {
 	public abstract class Collider2D : Behaviour
 	{
-		[SerializeField]
-		bool m_IsTrigger;
-		[SerializeField]
-		Vector2 m_Offset;
-
-		public bool isTrigger { get { return m_IsTrigger; } set { m_IsTrigger = value; } }
-		public Vector2 offset { get { return m_Offset; } set { m_Offset = value; } }
 
 		// The world axis-aligned box around the collider's shape.
 		public Bounds bounds
 		{
-			get { return WorldBox(transform, m_Offset, LocalSize); }
+			get { return WorldBox(transform, Vector2.zero, LocalSize); }
 		}
 
 		internal abstract Vector2 LocalSize { get; }

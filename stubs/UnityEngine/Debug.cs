@@ -8,13 +8,10 @@ namespace UnityEngine
 	{
 		static readonly object s_Lock = new object();
 
-		public static void Log(object message) { Write(LogType.Log, message, null); }
-		public static void Log(object message, Object context) { Write(LogType.Log, message, context); }
-		public static void LogWarning(object message) { Write(LogType.Warning, message, null); }
-		public static void LogWarning(object message, Object context) { Write(LogType.Warning, message, context); }
-		public static void LogError(object message) { Write(LogType.Error, message, null); }
-		public static void LogError(object message, Object context) { Write(LogType.Error, message, context); }
-		public static void LogFormat(string format, params object[] args) { Write(LogType.Log, string.Format(format, args), null); }
+		public static void Log(object message) { Write(LogType.Log, message); }
+		public static void LogWarning(object message) { Write(LogType.Warning, message); }
+		public static void LogError(object message) { Write(LogType.Error, message); }
+		public static void LogError(object message, Object context) { Write(LogType.Error, message); }
 		public static void LogException(Exception exception) { LogException(exception, null); }
 
 		public static void LogException(Exception exception, Object context)
@@ -27,7 +24,7 @@ namespace UnityEngine
 			Emit("[Exception] " + condition + (firstFrame.Length > 0 ? " (" + firstFrame + ")" : ""), condition, stackTrace, LogType.Exception);
 		}
 
-		static void Write(LogType type, object message, Object context)
+		static void Write(LogType type, object message)
 		{
 			string text = message == null ? "Null" : message.ToString();
 			string level = type == LogType.Warning ? "Warning" : (type == LogType.Log ? "Info" : "Error");

@@ -16,10 +16,6 @@ namespace UnityEngine
 		internal bool m_DontDestroyOnLoad;
 		internal bool m_Destroying;
 
-		public GameObject() : this("New Game Object")
-		{
-		}
-
 		public GameObject(string name)
 		{
 			m_Name = name;
@@ -83,10 +79,7 @@ namespace UnityEngine
 			if (componentType == typeof(RectTransform))
 				return ReplaceWithRectTransform();
 			foreach (RequireComponent req in componentType.GetCustomAttributes(typeof(RequireComponent), true))
-			{
-				foreach (Type t in new[] { req.m_Type0, req.m_Type1, req.m_Type2 })
-					if (t != null && GetComponent(t) == null) AddComponent(t);
-			}
+				if (GetComponent(req.m_Type0) == null) AddComponent(req.m_Type0);
 			Component c = (Component)Activator.CreateInstance(componentType, true);
 			AttachComponent(c);
 			if (IsLive) EngineHost.RefreshObject(this);

@@ -55,25 +55,9 @@ namespace UnityEngine
 		public static bool operator ==(Object x, Object y) { return CompareBaseObjects(x, y); }
 		public static bool operator !=(Object x, Object y) { return !CompareBaseObjects(x, y); }
 
-		public static Object Instantiate(Object original)
-		{
-			return Cloner.Instantiate(original, null);
-		}
-
-		// The copy is placed under parent with the original's local position, rotation and scale.
-		public static Object Instantiate(Object original, Transform parent)
-		{
-			return Cloner.Instantiate(original, parent);
-		}
-
 		public static T Instantiate<T>(T original) where T : Object
 		{
-			return (T)Cloner.Instantiate(original, null);
-		}
-
-		public static T Instantiate<T>(T original, Transform parent) where T : Object
-		{
-			return (T)Cloner.Instantiate(original, parent);
+			return (T)Cloner.Instantiate(original);
 		}
 
 		// Destroyed at the end of the frame (a GameObject with its children).
@@ -118,11 +102,6 @@ namespace UnityEngine
 			List<T> found = new List<T>();
 			foreach (Object o in EngineHost.EnumerateActiveSceneObjects(typeof(T))) found.Add((T)o);
 			return found.ToArray();
-		}
-
-		public static Object[] FindObjectsOfType(Type type)
-		{
-			return new List<Object>(EngineHost.EnumerateActiveSceneObjects(type)).ToArray();
 		}
 	}
 }

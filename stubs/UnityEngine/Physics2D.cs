@@ -1,9 +1,8 @@
-// Stand-in for Unity's Physics2D (UnityEngine): RaycastAll over the enabled colliders of active scene objects, and the
+// Stand-in for Unity's Physics2D (UnityEngine): RaycastAll at a point over the enabled colliders of active scene objects, and the
 // trigger messages: after every fixed step, colliders that start to overlap get OnTriggerEnter2D(other) and those that
 // part (or are disabled, deactivated or destroyed) get OnTriggerExit2D(other), on the enabled scripts of each
 // collider's own GameObject. Colliders under the same root never trigger each other. Overlaps are found with a sweep
 // over the boxes sorted by their left edge.
-using System;
 using System.Collections.Generic;
 
 namespace UnityEngine
@@ -21,43 +20,18 @@ namespace UnityEngine
 		static Dictionary<long, KeyValuePair<Collider2D, Collider2D>> s_NextContacts = new Dictionary<long, KeyValuePair<Collider2D, Collider2D>>();
 		static readonly List<Entry> s_Entries = new List<Entry>();
 
-		// The colliders along the ray from origin (a zero direction: the colliders under the point), nearest first.
-		public static RaycastHit2D[] RaycastAll(Vector2 origin, Vector2 direction, float distance = Mathf.Infinity)
+		// The colliders under the point origin (the game casts with a zero direction only).
+		public static RaycastHit2D[] RaycastAll(Vector2 origin, Vector2 direction)
 		{
 			List<RaycastHit2D> hits = new List<RaycastHit2D>();
 			CollectColliders();
-			bool pointQuery = direction.sqrMagnitude == 0f;
-			Vector2 dir = direction.normalized;
 			foreach (Entry e in s_Entries)
 			{
 				Vector3 lo = e.bounds.min, hi = e.bounds.max;
-				if (pointQuery)
-				{
-					if (origin.x >= lo.x && origin.x <= hi.x && origin.y >= lo.y && origin.y <= hi.y)
-						hits.Add(new RaycastHit2D(e.collider, origin, 0f));
-					continue;
-				}
-				float tEnter = 0f, tExit = distance;
-				if (!Slab(origin.x, dir.x, lo.x, hi.x, ref tEnter, ref tExit) || !Slab(origin.y, dir.y, lo.y, hi.y, ref tEnter, ref tExit)) continue;
-				hits.Add(new RaycastHit2D(e.collider, origin + dir * tEnter, tEnter));
+				if (origin.x >= lo.x && origin.x <= hi.x && origin.y >= lo.y && origin.y <= hi.y)
+					hits.Add(new RaycastHit2D(e.collider));
 			}
-			if (!pointQuery) hits.Sort((a, b) => a.distance.CompareTo(b.distance));
 			return hits.ToArray();
-		}
-
-		static bool Slab(float start, float dir, float lo, float hi, ref float tEnter, ref float tExit)
-		{
-			if (Math.Abs(dir) < 1e-9f) return start >= lo && start <= hi;
-			float t0 = (lo - start) / dir, t1 = (hi - start) / dir;
-			if (t0 > t1)
-			{
-				float swap = t0;
-				t0 = t1;
-				t1 = swap;
-			}
-			tEnter = Math.Max(tEnter, t0);
-			tExit = Math.Min(tExit, t1);
-			return tEnter <= tExit;
 		}
 
 		static void CollectColliders()

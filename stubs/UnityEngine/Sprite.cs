@@ -5,8 +5,6 @@ namespace UnityEngine
 	public sealed class Sprite : Object
 	{
 		[SerializeField]
-		Texture2D m_Texture;
-		[SerializeField]
 		Rect m_Rect;
 		[SerializeField]
 		Vector2 m_Pivot;
@@ -21,15 +19,11 @@ namespace UnityEngine
 		public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot, float pixelsPerUnit = 100f)
 		{
 			Sprite s = new Sprite();
-			s.m_Texture = texture;
 			s.m_Rect = rect;
 			s.m_Pivot = pivot;
 			s.m_PixelsPerUnit = pixelsPerUnit;
 			return s;
 		}
-
-		public Texture2D texture { get { return m_Texture; } }
-		public Rect rect { get { return m_Rect; } }
 
 		// In local units: the rect's size over pixelsPerUnit, placed so that the pivot is at the origin.
 		public Bounds bounds

@@ -3,8 +3,6 @@ namespace UnityEngine
 {
 	public static class Time
 	{
-		static readonly System.Diagnostics.Stopwatch s_Clock = System.Diagnostics.Stopwatch.StartNew();
-
 		internal static float s_Time;
 		internal static float s_DeltaTime;
 		internal static float s_FixedTime;
@@ -17,7 +15,6 @@ namespace UnityEngine
 		public static float deltaTime { get { return s_InFixedStep ? fixedDeltaTime : s_DeltaTime; } }
 		public static float fixedDeltaTime { get; set; } = 0.02f;
 		public static int frameCount { get { return s_FrameCount; } }
-		// Wall-clock seconds since the process started.
 
 		internal static void Reset()
 		{

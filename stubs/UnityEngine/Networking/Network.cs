@@ -4,11 +4,6 @@ namespace UnityEngine
 {
 	public struct NetworkPlayer
 	{
-		readonly int m_Index;
-
-		public NetworkPlayer(int index) { m_Index = index; }
-
-		public override string ToString() { return m_Index.ToString(); }
 	}
 
 	public static class Network

@@ -40,7 +40,6 @@ namespace UnityEngine.Networking
 		public bool isLocalPlayer { get { return myView != null && myView.isLocalPlayer; } }
 		public bool hasAuthority { get { return myView != null && myView.hasAuthority; } }
 		public NetworkInstanceId netId { get { return myView == null ? new NetworkInstanceId() : myView.netId; } }
-		public NetworkConnection connectionToClient { get { return myView == null ? null : myView.connectionToClient; } }
 
 		protected uint syncVarDirtyBits { get { return m_SyncVarDirtyBits; } }
 

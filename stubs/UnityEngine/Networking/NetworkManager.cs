@@ -1,13 +1,11 @@
 // Stand-in for Unity's UNet NetworkManager (UnityEngine.Networking): starts and stops a server, a client or a host
-// (both, the client in process) and calls the virtual callbacks with UNet's default behaviour. UNet's singleton and
-// DontDestroyOnLoad happen in StartServer / StartClient (not Awake: GameNetworkManager declares its own Awake, and
+// (both, the client in process) and calls the virtual callbacks with UNet's default behaviour. UNet's
+// DontDestroyOnLoad happens in StartServer / StartClient (not Awake: GameNetworkManager declares its own Awake, and
 // Unity calls only the most derived one). Destroying the manager's object stops what it started.
 namespace UnityEngine.Networking
 {
 	public class NetworkManager : MonoBehaviour
 	{
-		public static NetworkManager singleton;
-
 		public string networkAddress = "localhost";
 		public int networkPort = 7777;
 		public GameObject playerPrefab;
@@ -21,17 +19,10 @@ namespace UnityEngine.Networking
 
 		public ConnectionConfig connectionConfig { get { return m_ConnectionConfig; } }
 
-		void InitializeSingleton()
-		{
-			if (singleton == this) return;
-			singleton = this;
-			if (dontDestroyOnLoad) DontDestroyOnLoad(gameObject);
-		}
-
 		// Listens on the loopback address at networkPort, then starts the scene's networked objects.
 		public bool StartServer()
 		{
-			InitializeSingleton();
+			if (dontDestroyOnLoad) DontDestroyOnLoad(gameObject);
 			if (!NetworkServer.Listen(networkPort))
 			{
 				Debug.LogError("StartServer listen failed.");
@@ -51,7 +42,7 @@ namespace UnityEngine.Networking
 		// Connects to networkAddress:networkPort; OnClientConnect or (failing) OnClientDisconnect follows.
 		public NetworkClient StartClient()
 		{
-			InitializeSingleton();
+			if (dontDestroyOnLoad) DontDestroyOnLoad(gameObject);
 			client = NewClient();
 			client.Connect(networkAddress, networkPort);
 			OnStartClient(client);
@@ -74,12 +65,6 @@ namespace UnityEngine.Networking
 			c.RegisterHandler(NetMsgId.Connect, m => OnClientConnect(m.conn));
 			c.RegisterHandler(NetMsgId.Disconnect, m => OnClientDisconnect(m.conn));
 			return c;
-		}
-
-		public void StopHost()
-		{
-			StopServer();
-			StopClient();
 		}
 
 		public void StopServer()

@@ -10,9 +10,6 @@ namespace UnityEngine.Networking
 		byte[] m_Buffer = new byte[64];
 		int m_Position;
 
-		// The number of bytes written so far.
-		public int Position { get { return m_Position; } }
-
 		// A copy of the bytes written.
 		public byte[] ToArray()
 		{
@@ -20,8 +17,6 @@ namespace UnityEngine.Networking
 			Buffer.BlockCopy(m_Buffer, 0, copy, 0, m_Position);
 			return copy;
 		}
-
-		// The internal buffer itself, valid up to Position.
 
 		void Grow(int count)
 		{

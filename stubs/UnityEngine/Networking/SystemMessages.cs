@@ -7,8 +7,6 @@ namespace UnityEngine.Networking.NetworkSystem
 
 		public StringMessage() { }
 
-		public StringMessage(string v) { value = v; }
-
 		public override void Serialize(NetworkWriter writer) { writer.Write(value); }
 
 		public override void Deserialize(NetworkReader reader) { value = reader.ReadString(); }

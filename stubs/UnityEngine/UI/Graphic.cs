@@ -16,7 +16,5 @@ namespace UnityEngine.UI
 			get { return m_Material ?? (m_Material = new Material(GetType().Name + " Material")); }
 			set { m_Material = value; }
 		}
-
-		public RectTransform rectTransform { get { return transform as RectTransform; } }
 	}
 }

@@ -1,4 +1,4 @@
-// Stand-in for Unity's UI Slider (UnityEngine.UI): a value kept between minValue and maxValue.
+// Stand-in for Unity's UI Slider (UnityEngine.UI): a value kept between its minimum and maximum (0 and 1).
 namespace UnityEngine.UI
 {
 	public class Slider : MonoBehaviour
@@ -10,8 +10,6 @@ namespace UnityEngine.UI
 		[SerializeField]
 		float m_Value;
 
-		public float minValue { get { return m_MinValue; } set { m_MinValue = value; this.value = m_Value; } }
-		public float maxValue { get { return m_MaxValue; } set { m_MaxValue = value; this.value = m_Value; } }
 		public float value { get { return m_Value; } set { m_Value = Mathf.Clamp(value, m_MinValue, m_MaxValue); } }
 	}
 }
