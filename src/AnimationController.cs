@@ -416,22 +416,20 @@ public class AnimationController : MonoBehaviour {
             if (eyeIconObj != null) {
                 Destroy(eyeIconObj);
             }
-            // Destroying the old icon means its earlier removal timer finds the new one and may
-            // remove it before a full second passes.
             eyeIconObj = Object.Instantiate(eyeIconPrefab) as GameObject;
             eyeIconObj.transform.position = new Vector3(transform.position.x, transform.position.y + 0.4f, -10);
             eyeIconObj.transform.parent = this.transform;
             eyeIconObj.transform.localPosition = new Vector3(0f, 0.4f, -10);
             eyeIconObj.transform.Rotate(0, this.iconYRotation, 0);
 
-            StartCoroutine(this.RemoveEyeIconWithDelay());
+            StartCoroutine(this.RemoveEyeIconWithDelay(eyeIconObj));
         }
     }
 
-    private IEnumerator RemoveEyeIconWithDelay() {
+    private IEnumerator RemoveEyeIconWithDelay(GameObject icon) {
         yield return new WaitForSeconds(1);
-        if (eyeIconObj != null) {
-            Destroy(eyeIconObj);
+        if (icon != null) {
+            Destroy(icon);
         }
     }
 

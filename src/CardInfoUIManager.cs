@@ -43,8 +43,7 @@ public class CardInfoUIManager : MonoBehaviour
 	void AddAttributeToPanel(string name, string value, Transform attributesRoot)
 	{
 		var item = Instantiate(attributeItemPrefab);
-		// worldPositionStays is true, so the prefab keeps its world placement when reparented.
-		item.transform.SetParent(attributesRoot, true);
+		item.transform.SetParent(attributesRoot, false);
 		item.GetComponent<AttributeUIManager>().Initialize(name, value);
 	}
 }

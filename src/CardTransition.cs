@@ -39,9 +39,8 @@ public class CardTransition : MonoBehaviour {
 				mat.SetFloat ("_ShineWidth", width);
 			}
 
-			// Past 0.5 no yield happens, so the rest of the inbound sweep finishes within one
-			// frame.
-			if(widthWeight<0.5f) yield return null;
+			// No yield on the last pass, so the sprite swap follows in the same frame.
+			if(widthWeight<1) yield return null;
 		}
 		mat.SetFloat ("_ShineLocation", 0.5f);
 		mat.SetFloat ("_ShineWidth", MAX_WIDTH);

@@ -88,8 +88,9 @@ public class DeckSelectionManager : MonoBehaviour {
 
     void GoToNextPage()
     {
-        // A page holds 10 cards. For 25 cards, Count / 10 = 2, so pages 0 to 2 are reachable.
-        if (currentPage < loadedCards.Count / 10 ) {
+        // A page holds 10 cards. For 25 cards, (Count - 1) / 10 = 2, so pages 0 to 2 are reachable;
+        // for 20 cards, pages 0 and 1.
+        if (currentPage < (loadedCards.Count - 1) / 10 ) {
             currentPage++;
             // Moving forward animates the transition from the left. Moving back does not.
             LoadCardPage(currentPage, true);
@@ -112,7 +113,10 @@ public class DeckSelectionManager : MonoBehaviour {
 		for (int i = 0; i < 9; i++){
 			hand[i].Initialize(loadedCards[i].unitType, loadedCards[i].level, loadedCards[i].energyCost, loadedCards[i].image, false);
             if(!GameConstants.MULTIPLE_SIMILAR_CARDS_IN_DECK) {
-             FindCard(loadedCards[i].unitType).GetComponent<DragableObjectBehaviour>().Disable(false);                                
+             var card = FindCard(loadedCards[i].unitType);
+             if(card != null) {
+              card.GetComponent<DragableObjectBehaviour>().Disable(false);
+             }
             }
 		}
 		FindObjectOfType<DeckSelectionMessageManager>().Hide();

@@ -124,9 +124,11 @@ public class GameNetworkManager : NetworkManager {
 			state = State.ReadyToAcceptPlayers;
 			return;
 		}
-		//message calling shutdown of GameLift server
+		//message calling shutdown of GameLift server, taken only from a player whose ticket was redeemed
 		NetworkServer.RegisterHandler(51,netMsg =>{
-			Application.Quit();
+			if (clientInfos.Any (x => x.connection.connectionId == netMsg.conn.connectionId)) {
+				Application.Quit();
+			}
 		});
 		NetworkServer.RegisterHandler (49, netMsg => {
 			var playfabRequest = netMsg.ReadMessage<PlayFabTicketRequest> ();

@@ -77,6 +77,7 @@ public class InputManager : MonoBehaviour {
 						currTouchEvent.hits = touchHits;
 						this.designatedTouchHandler = this.touchHandlers [i];
 						this.designatedTouchHandler.HandleTouch (currTouchEvent);
+						return currTouchEvent;
 					}
 				}
 			}

@@ -30,6 +30,7 @@ public class LightController : MonoBehaviour {
     private UnitController trackingObj;
 
     private float lightDurationTimer;
+    private float lightDuration;
     private bool isDestroyWhenOff;
     private bool isFadeOut;
 
@@ -137,7 +138,7 @@ public class LightController : MonoBehaviour {
                 if (isFadeOut)
                 {
                     // Fade out at the end of duration
-                    float alpha = ((lightDurationTimer / 0f) + 0.2f);
+                    float alpha = ((lightDurationTimer / lightDuration) + 0.2f);
                     lightAreaRenderer.color = new Color(1.0f, 1.0f, 1.0f, alpha);
                 }
             }
@@ -218,6 +219,7 @@ public class LightController : MonoBehaviour {
         }
 
         this.lightDurationTimer = _duration;
+        this.lightDuration = _duration;
         this.isDestroyWhenOff = _isDestroyWhenOff;
         this.isFadeOut = _isFadeOut;
 

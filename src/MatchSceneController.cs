@@ -129,8 +129,7 @@ public class MatchSceneController : MonoBehaviour {
             ShipController shipController = shipObj.GetComponent<ShipController>();
 
             shipController.shipID = i;
-            // Ships are centred at x = 0; only their y comes from shipYOffsets.
-            shipObj.transform.position = new Vector3(0, shipYOffsets[i], 0);
+            shipObj.transform.position = new Vector3(shipXOffsets[i], shipYOffsets[i], 0);
 
             shipControllers[i] = shipController;
         }

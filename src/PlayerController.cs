@@ -188,7 +188,7 @@ public class PlayerController : NetworkBehaviour
             pingData.receivedTime = Time.time;
             CallCmdNetworkPing(pingData);
 
-        } else if (pingData.isFromServer == false) {
+        } else if (pingData.isFromServer == false && isLocalPlayer == true) {
             pingData.returnTime = Time.time;
             MeasureRTTResponse(pingData);
         }

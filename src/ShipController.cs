@@ -381,8 +381,8 @@ public class ShipController : MonoBehaviour {
 	}
 
     /// <summary>
-    /// Swaps each slot in [startIdx, startIdx + numCards) with a random slot in the same range.
-    /// Indices outside the range are not touched.
+    /// Swaps each slot in [startIdx, startIdx + numCards) with a random slot at or after it in the
+    /// same range. Indices outside the range are not touched.
     /// </summary>
     private void ShuffleCardOrder(int startIdx, int numCards, List<int> _cardSortOrder) {
         // Shuffle the card order
@@ -393,7 +393,7 @@ public class ShipController : MonoBehaviour {
 
             // Random.Range with int arguments excludes the upper bound, so +1 makes endIdx itself
             // a possible pick.
-            int randIdx = Random.Range(startIdx, endIdx+1);
+            int randIdx = Random.Range(i, endIdx+1);
             _cardSortOrder[i] 	 = _cardSortOrder[randIdx];
             _cardSortOrder[randIdx] = cardIdx;
         }

@@ -47,11 +47,13 @@ public class UICardDataHolder : MonoBehaviour
 
     public void ChangeColorToDark(bool animate)
     {
+        StopAllCoroutines();
         StartCoroutine(ChangeColor(Color.white, darknessBlendColor, animationTime, animate));
     }
 
     public void ChangeColorToNormal(bool animate)
     {
+        StopAllCoroutines();
         StartCoroutine(ChangeColor(darknessBlendColor, Color.white, animationTime, animate));
     }
 

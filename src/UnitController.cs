@@ -561,7 +561,8 @@ public class UnitController : MonoBehaviour
                 shipID = 1 - shipID;
                 animationController.RemoveConfusedIcon();
 
-                transform.Rotate(new Vector3(0, 180, 0));
+                if (unitData.category != UnitCategory.Building && unitData.category != UnitCategory.Boss)
+                    transform.Rotate(new Vector3(0, 180, 0));
                 ResetTargetNStoppedByList();
             }
 		}
@@ -743,7 +744,7 @@ public class UnitController : MonoBehaviour
 
             if (unitType != UnitType.Box && GameConstants.BUILD_MODE != BuildMode.Client)
             {
-                GUIStyle customStyle = GUIStyle.none;
+                GUIStyle customStyle = new GUIStyle();
                 customStyle.fontSize = 40;
                 customStyle.normal.textColor = GameConstants.SHIP_COLORS[shipID];
 
@@ -822,7 +823,7 @@ public class UnitController : MonoBehaviour
     void EnableColliders(bool _enabled)
     {
         bodyCollider.enabled = _enabled;
-        AttackRangeController[] attackRangeCollider = FindObjectsOfType<AttackRangeController>();
+        AttackRangeController[] attackRangeCollider = GetComponentsInChildren<AttackRangeController>();
         for (int i = 0; i < attackRangeCollider.Length; i++)
         {
             Collider2D attackCollider = attackRangeCollider[i].gameObject.GetComponent<Collider2D>();
@@ -1666,9 +1667,9 @@ public class UnitController : MonoBehaviour
     {
         if (targetObj == null)
         {
-            // An area attack with no target still completes its cycle, but spawns no projectiles
-            // because there is no target position.
-            if (ContainsAttackModifier(AttackModifier.AreaOfEffectDamage))
+            // An area attack, or a unit that can attack without a target, still completes its
+            // cycle with no target, but spawns no projectiles because there is no target position.
+            if (ContainsAttackModifier(AttackModifier.AreaOfEffectDamage) || unitData.canAttackWoTarget)
                 CompletePerformAttack(isBackStab);
 
             return;

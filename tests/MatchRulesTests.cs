@@ -82,6 +82,8 @@ public class MatchRulesTests : IClassFixture<LiveMatch>
         var host = match.Ship(0).playerController;
         var remote = match.Ship(1).playerController;
         Assert.Equal((0, 1), (match.Ship(0).playerID, match.Ship(1).playerID));
+        // Each ship stands at its own end of the board, on the side of its doors.
+        Assert.True(match.Ship(0).transform.position.x < 0 && match.Ship(1).transform.position.x > 0);
         // Nobody is seated once the match runs.
         match.scene.InitializeServerPlayer(remote, 0);
         Assert.Same(host, match.Ship(0).playerController);
@@ -197,7 +199,11 @@ public class MatchRulesTests : IClassFixture<LiveMatch>
             unit.Damage(hit, 0, false);
         target.Damage(new DamageData(10), 0, true);
         target.Damage(new DamageData { freezeDuration = 2, confusedDuration = 1 }, 0, false);
+        float facing = building.transform.TransformPoint(Vector3.right).x - building.transform.position.x;
+        building.Damage(new DamageData { confusedDuration = 1 }, 0, false);
         match.game.Step(0.1f, 0.02f);
+        // Confusion cycles the confused units' own attack ranges, not the others'.
+        Assert.True(guard.GetComponentInChildren<AttackRangeController>().GetComponent<Collider2D>().enabled);
         // The artillery also loses health over its lifetime.
         Assert.InRange(building.health, health[0] - 100 - 5, health[0] - 100);
         Assert.Equal(health[1] - 50, guard.health);
@@ -207,6 +213,8 @@ public class MatchRulesTests : IClassFixture<LiveMatch>
         Assert.Equal(0, target.shipID);
         match.game.Step(1.2f, 0.02f);
         Assert.Equal(1, target.shipID);
+        // A building switches sides without turning round, and faces the same way after.
+        Assert.Equal(facing, building.transform.TransformPoint(Vector3.right).x - building.transform.position.x, 3);
         Assert.False(target.canMove);
         match.game.Step(1f, 0.02f);
         Assert.False(target.isFrozen);

@@ -53,7 +53,8 @@ public class PlayFabServerTests
             Assert.True(File.Exists(Path.Combine(output, "log.txt")));
             Assert.Single(Directory.GetFiles(output, "match-*.json"));
 
-            // A forged ticket gets no player, and message 51 ends the server.
+            // A forged ticket gets no player, and its holder cannot end the server; message 51 from
+            // a player whose ticket was redeemed does.
             EngineHost.Reset();
             var client = new NetworkClient();
             client.Connect("localhost", port);
@@ -66,8 +67,19 @@ public class PlayFabServerTests
             client.Send(51, new IntegerMessage(0));
             for (int i = 0; i < 20; i++)
                 EngineHost.Step(0.05f);
+            Assert.False(server.WaitForExit(2), "message 51 from a forged ticket's holder is ignored");
+            PlayFab.PlayFabSettings.LocalStoreDirectory = playFab;
+            PlayFab.PlayFabSettings.MatchmakerPort = port;
+            string carolId = null, ticket = null;
+            PlayFab.PlayFabClientAPI.LoginWithCustomID(new PlayFab.ClientModels.LoginWithCustomIDRequest { CustomId = "carol" }, r => carolId = r.PlayFabId, e => Assert.Fail(e.ErrorMessage));
+            PlayFab.PlayFabClientAPI.Matchmake(new PlayFab.ClientModels.MatchmakeRequest { BuildVersion = PlayFabConstants.BUILD_VERSION, GameMode = PlayFabConstants.GAME_MODE, Region = PlayFabConstants.region }, r => ticket = r.Ticket, e => Assert.Fail(e.ErrorMessage));
+            client.Send(49, new PlayFabTicketRequest { ticket = ticket, playFabId = carolId });
+            server.WaitFor("loaded player " + carolId);
+            client.Send(51, new IntegerMessage(0));
+            for (int i = 0; i < 20; i++)
+                EngineHost.Step(0.05f);
             Assert.True(server.WaitForExit(20), "the server quits on message 51");
-            Assert.Equal(2, server.Lines.Count(l => l.Contains("ticket redeemed")));
+            Assert.Equal(3, server.Lines.Count(l => l.Contains("ticket redeemed")));
             client.Shutdown();
             EngineHost.Reset();
         }

@@ -171,7 +171,8 @@ namespace PL
         {
             var level = PrologUtil.LogTypeToLevels(logType);
             var msg = string.Format(format, args);
-            PrologManager.Log(PrologUtil.CreateEvent(level, msg, context, typeof(Prolog)));
+            if (IsEnabledFor(level))
+                PrologManager.Log(PrologUtil.CreateEvent(level, msg, context, typeof(Prolog)));
         }
 
         public void LogException(Exception exception, UnityEngine.Object context)

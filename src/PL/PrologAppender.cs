@@ -124,8 +124,9 @@ namespace PL
 
             // Raised after the lock is released, so a slow handler does not block other threads
             // that are appending. Handlers run on the thread that logged.
-            if(NewEvent != null){
-                NewEvent(loggingEvent);
+            var newEvent = NewEvent;
+            if(newEvent != null){
+                newEvent(loggingEvent);
             }
 	    }
 
