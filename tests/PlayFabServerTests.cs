@@ -9,7 +9,7 @@ using Xunit;
 /// Job 4: a server started by PlayFab. Players come from the deck screen through the matchmaker;
 /// the server redeems their tickets, plays them with their saved hands, exchanges their ids, writes
 /// its files to the output folder, removes them at the reset, refuses a forged ticket and shuts
-/// down on message 51.
+/// down on message 51 from a ticket holder only.
 /// </summary>
 public class PlayFabServerTests
 {
