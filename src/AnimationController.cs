@@ -68,13 +68,13 @@ public class AnimationController : MonoBehaviour {
         UpdateDisplayBasedOnVisibility();
 
         GameObject HPBarPrefab              = AssetManagerController.assetManager.GetAssetGameObject("UnitHPBar");
-        GameObject HPBarInstant             = Object.Instantiate(HPBarPrefab) as GameObject;
+        GameObject hpBarInstance             = Object.Instantiate(HPBarPrefab) as GameObject;
         // Passing false keeps the prefab's local transform, so the local position set next is
         // relative to this unit.
-        HPBarInstant.transform.SetParent(this.transform, false);
-        HPBarInstant.transform.localPosition = new Vector3(0, 0.9f, -10f);
-        HPBarInstant.transform.Rotate(new Vector3(0, this.iconYRotation, 0));
-        UnitHPBarController myHPBar         = HPBarInstant.GetComponent<UnitHPBarController>();
+        hpBarInstance.transform.SetParent(this.transform, false);
+        hpBarInstance.transform.localPosition = new Vector3(0, 0.9f, -10f);
+        hpBarInstance.transform.Rotate(new Vector3(0, this.iconYRotation, 0));
+        UnitHPBarController myHPBar         = hpBarInstance.GetComponent<UnitHPBarController>();
         myHPBar.Initialize(parentUnitController);
 
         //alignment

@@ -18,7 +18,7 @@ public class DeckSelectionManager : MonoBehaviour {
 	public GameObject handCardPrefab;
 	Button prevPageButton;
     Button nextPageButton;
-	List<UICardDataHolder> cardObjectss;
+	List<UICardDataHolder> cardObjects;
     List<UICardDataHolder> hand;
     List<UICardData> loadedCards;
     int currentPage;
@@ -39,7 +39,7 @@ public class DeckSelectionManager : MonoBehaviour {
 
         Instance = this;
 
-        cardObjectss = GameObject.Find("Grid").GetComponentsInChildren<UICardDataHolder>().ToList();
+        cardObjects = GameObject.Find("Grid").GetComponentsInChildren<UICardDataHolder>().ToList();
         var handTransform = GameObject.Find("Hand").transform;
         // The hand always has nine slots. It is read back from all children of "Hand" after they
         // are created.
@@ -160,35 +160,35 @@ public class DeckSelectionManager : MonoBehaviour {
     {
         // Page 2 covers indices 20 to 29 and fills grid slots 0 to 9. The grid needs at least 10
         // holders. Slots past the end of the list are hidden.
-        int lastRange = pageNumber * 10;
-        int upBound = lastRange + 10;
-        for (int i = lastRange, j = 0; i < upBound; i++, j++) {
+        int startIndex = pageNumber * 10;
+        int upBound = startIndex + 10;
+        for (int i = startIndex, j = 0; i < upBound; i++, j++) {
             if (loadedCards.Count > i) {
-                cardObjectss[j].Initialize(loadedCards[i].unitType, loadedCards[i].level, loadedCards[i].energyCost, loadedCards[i].image, true, shouldTransitionToLeft);
+                cardObjects[j].Initialize(loadedCards[i].unitType, loadedCards[i].level, loadedCards[i].energyCost, loadedCards[i].image, true, shouldTransitionToLeft);
                 if(!GameConstants.MULTIPLE_SIMILAR_CARDS_IN_DECK && IsInHand(loadedCards[i].unitType)) {
-                     cardObjectss[j].GetComponent<DragableObjectBehaviour>().Disable(false);                                
+                     cardObjects[j].GetComponent<DragableObjectBehaviour>().Disable(false);                                
                 }
                 else {
-					cardObjectss[j].GetComponent<DragableObjectBehaviour>().Enable(false);
+					cardObjects[j].GetComponent<DragableObjectBehaviour>().Enable(false);
                 }
             }
             else {
-                cardObjectss[j].ShowNothing();
+                cardObjects[j].ShowNothing();
             }
         }
     }
 
     public List<UICardData> LoadAllPossibleCards()
     {
-        var loadedCards = new List<UICardData>();
+        var cards = new List<UICardData>();
         var playerCards = DataLoader.GetUserPlayableUnits();
         foreach (var playerCard in playerCards) {
-            loadedCards.Add(CreateDefaultUnit(playerCard));
+            cards.Add(CreateDefaultUnit(playerCard));
         }
 		// Cards are sorted by ascending level. OrderBy is stable, so equal levels keep the order
 		// DataLoader gave.
-		loadedCards = loadedCards.OrderBy(x => x.level).ToList();
-        return loadedCards;
+		cards = cards.OrderBy(x => x.level).ToList();
+        return cards;
     }
 
     UICardData CreateDefaultUnit(UnitType type) {
@@ -203,7 +203,7 @@ public class DeckSelectionManager : MonoBehaviour {
 
     public UICardDataHolder FindCard(UnitType type)
     {
-        return cardObjectss.FirstOrDefault(x=>x.data != null && x.data.unitType ==  type);
+        return cardObjects.FirstOrDefault(x=>x.data != null && x.data.unitType ==  type);
     }
 
     public void PutCardInHand(UICardDataHolder card, UICardDataHolder handPosition)

@@ -6,7 +6,7 @@ public class DragableObjectBehaviour : MonoBehaviour, IDragHandler, IBeginDragHa
     /// <summary>
     /// A press released sooner than this counts as a tap and opens the card info panel.
     /// </summary>
-    private const float SHOW_INFO_TIME_THRESHOULD = 0.3f; // in seconds
+    private const float SHOW_INFO_TIME_THRESHOLD = 0.3f; // in seconds
     public Canvas infoPanel;
 	BeingDraggedObjectBehaviour draggingObject;
     float pointerDownStartTime;
@@ -63,7 +63,7 @@ public class DragableObjectBehaviour : MonoBehaviour, IDragHandler, IBeginDragHa
 	public void OnPointerUp(PointerEventData eventData)
 	{
         // Example: down at 5.0 and up at 5.2 opens the panel. Up at 5.4 does not.
-        if (Time.time - pointerDownStartTime < SHOW_INFO_TIME_THRESHOULD) {
+        if (Time.time - pointerDownStartTime < SHOW_INFO_TIME_THRESHOLD) {
             var panel = Instantiate(infoPanel);
             panel.GetComponent<CardInfoUIManager>().Initialize(GetComponent<UICardDataHolder>().data.unitType);
         }

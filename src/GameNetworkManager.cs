@@ -87,9 +87,9 @@ public class GameNetworkManager : NetworkManager {
 	}
 
 	public string GetPlayerIDFromConnection(NetworkConnection conn){
-		var x = clientInfos.FirstOrDefault (z => z.connection.connectionId == conn.connectionId);
-		if(x!=null){
-			return x.playFabId;
+		var clientInfo = clientInfos.FirstOrDefault (info => info.connection.connectionId == conn.connectionId);
+		if(clientInfo!=null){
+			return clientInfo.playFabId;
 		}
 		throw new System.InvalidOperationException ("PlayerID should not be null when player controller requests this");
 
@@ -101,8 +101,8 @@ public class GameNetworkManager : NetworkManager {
 		isClient = true;
 		isServer = false;
 
-		NetworkClient.allClients[0].RegisterHandler(50,(NetworkMessage x)=>{
-			string playFabID = x.ReadMessage<StringMessage>().value;
+		NetworkClient.allClients[0].RegisterHandler(50,(NetworkMessage netMsg)=>{
+			string playFabID = netMsg.ReadMessage<StringMessage>().value;
 			PlayFabClientManager.Instance.SetOtherPlayer(playFabID);
 		});
 

@@ -44,7 +44,7 @@ public class MatchStateCommunicationManager : NetworkBehaviour
     }
 
     [Server]
-    public void RecrodStateAndPropagateMatchStateToClient(MatchStateMsg matchStateMsg)
+    public void RecordStateAndPropagateMatchStateToClient(MatchStateMsg matchStateMsg)
     {
         MatchPlaybackManager.instance.AddMatchStateMessage(matchStateMsg);
         CallRpcAddMatchStateToQueue(matchStateMsg);
@@ -96,7 +96,7 @@ public class MatchStateCommunicationManager : NetworkBehaviour
 
                 if (player.netId.Value == playerObjNetIds[ii] &&  player.isLocalPlayer)
                 {
-                    controller.SetMatchStartTimeTime(startTimes[ii]);
+                    controller.SetMatchStartTime(startTimes[ii]);
                     Debug.Log("(Client) Setting Client Match Clock: netId: " + playerObjNetIds[ii] + " matchStartTime: " + controller.GetMatchStartTime().ToString("N3") + " currentTime: " + Time.time.ToString("N3"));
                 }
             }

@@ -175,7 +175,7 @@ public class MatchStateController : MonoBehaviour {
             startTimes[i] = serverStartTime + clockOffsets[rttPlayers[i]];
         }
 
-        SetMatchStartTimeTime(serverStartTime);
+        SetMatchStartTime(serverStartTime);
         MatchStateCommunicationManager.instance.CallRpcStartMatch(playerObjNetIds, startTimes);
 
         string matchId = "match-" + System.DateTime.UtcNow.ToString("yyyyMMdd-HHmmss") + "-" + System.Guid.NewGuid().ToString("N").Substring(0, 8);
@@ -188,7 +188,7 @@ public class MatchStateController : MonoBehaviour {
     /// <summary>
     /// The Time.time at which matchTime is 0, in this peer's clock.
     /// </summary>
-    public void SetMatchStartTimeTime(float _matchStartTime)
+    public void SetMatchStartTime(float _matchStartTime)
     {
         matchStartTime = _matchStartTime;
         hasMatchStartTime = true;
@@ -358,7 +358,7 @@ public class MatchStateController : MonoBehaviour {
         matchStateMsg.playerID = _playerID;
         matchStateMsg.points = _points;
 
-        MatchStateCommunicationManager.instance.RecrodStateAndPropagateMatchStateToClient(matchStateMsg);
+        MatchStateCommunicationManager.instance.RecordStateAndPropagateMatchStateToClient(matchStateMsg);
     }
 
     /// <summary>

@@ -126,10 +126,10 @@ public class PlayerController : NetworkBehaviour
         Debug.Log("PlayerController() has " + clients.Count + " NetworkClients");
         this.networkClient = clients[0];
         
-        int id = (this.id * 3) + (isLocalPlayer ? 1 : 2);
+        int readyID = (this.id * 3) + (isLocalPlayer ? 1 : 2);
         networkClient.Send(
             48,
-            new IntegerMessage(id)
+            new IntegerMessage(readyID)
         );
     }
     
@@ -233,26 +233,26 @@ public class PlayerController : NetworkBehaviour
     
     [Command]
     public void CmdDeployCard(DeployData deployData) {
-        ShipController player = null;
+        ShipController ship = null;
         for (int i = 0; i < matchSceneController.shipControllers.Length; i++) {
             if (matchSceneController.shipControllers[i].playerID == deployData.playerID) {
-                player = matchSceneController.shipControllers[i];
+                ship = matchSceneController.shipControllers[i];
                 break;
             }
         }
         
-        if (player == null) {
+        if (ship == null) {
             Debug.LogWarning("PlayerController.CmdDeployCard() no ship for playerID " + deployData.playerID);
             return;
         }
         
-        if (isLocalPlayer == false && player != shipController) {
+        if (isLocalPlayer == false && ship != shipController) {
             Debug.LogWarning("PlayerController.CmdDeployCard() playerID " + deployData.playerID + " does not belong to this player");
             return;
         }
         
         float x;
-        if (deployData.shipID != player.shipID) {
+        if (deployData.shipID != ship.shipID) {
             x = -deployData.pos2D.x;
         } else {
             x = deployData.pos2D.x;
@@ -261,7 +261,7 @@ public class PlayerController : NetworkBehaviour
         float matchTime = matchSceneController.matchStateController.matchTime;
         float newMatchTime = Mathf.Max(deployData.origMatchTime + 1f, matchTime + 0.1f);
         
-        matchSceneController.matchStateController.DeployUnitFromCard(deployData.unitType, player, x, deployData.laneID, newMatchTime, true, deployData.cardID, deployData.newCardSortOrder);
+        matchSceneController.matchStateController.DeployUnitFromCard(deployData.unitType, ship, x, deployData.laneID, newMatchTime, true, deployData.cardID, deployData.newCardSortOrder);
     }
     
     //********************

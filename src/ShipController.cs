@@ -7,7 +7,7 @@ public class ShipController : MonoBehaviour {
     const float cardTopMargin = 0.0f;
     const float cardGutter = 0.2f;
     const float cardYOffset = 0.15f;
-    const float energyBarXOffset = -20f;
+    const float deployIconZ = -20f;
     const float shownCardXOffset = -2f / 10f;
     const float shownCardYOffset = -3f;
 
@@ -346,10 +346,10 @@ public class ShipController : MonoBehaviour {
     /// The check allows half a frame of lead, so a message due partway through this step is not
     /// held until the next step.
     /// </summary>
-    private bool IsArrivedAtExecutionTime(int unitIndex) {
+    private bool IsArrivedAtExecutionTime(int queueIndex) {
         // matchStateController.matchTime has advanced at least halfDeltaTime since updating unitState,
         // so "curTime" is estimated as matchStateController.matchTime + halfDeltaTime
-        return (unitStateQueue[unitIndex].matchTime <= matchStateController.matchTime + halfDeltaTime);
+        return (unitStateQueue[queueIndex].matchTime <= matchStateController.matchTime + halfDeltaTime);
     }
 
     public void IncrementHand() {
@@ -484,16 +484,16 @@ public class ShipController : MonoBehaviour {
             energyBarController.barValue = energyVal;
         }
 
-        // The lane is whichever lane centre is closest in Y to the drop point. curMinY starts at
+        // The lane is whichever lane centre is closest in Y to the drop point. minDistY starts at
         // -1, which marks that no lane has been checked yet.
-        int colliderLane = 0;
-        float curMinY = -1;
+        int closestLane = 0;
+        float minDistY = -1;
         for (int i = 0; i < GameConstants.LANE_Y_OFFSETS.Length; i++) {
             float distY = Mathf.Abs(GameConstants.LANE_Y_OFFSETS[i] - pos2D.y);
 
-            if (curMinY < 0 || distY < curMinY) {
-                curMinY = distY;
-                colliderLane = i;
+            if (minDistY < 0 || distY < minDistY) {
+                minDistY = distY;
+                closestLane = i;
             }
         }
 
@@ -503,7 +503,7 @@ public class ShipController : MonoBehaviour {
         deployData.shipID 			= shipID;
         deployData.playerID 		= playerID;
         deployData.origMatchTime 	= matchStateController.matchTime;
-        deployData.laneID 			= colliderLane;
+        deployData.laneID 			= closestLane;
         deployData.newCardSortOrder = null;
         
         deployData.pos2D = pos2D;
@@ -804,7 +804,7 @@ public class ShipController : MonoBehaviour {
             float x = (this.shipID == 0 ? -1f : 1f) * 3.5f;
             float y = 3.25f;
             
-            deployIconObj.transform.position = new Vector3(x, y, energyBarXOffset);
+            deployIconObj.transform.position = new Vector3(x, y, deployIconZ);
             deployIconObj.transform.localScale = new Vector3(0.7f, 0.7f, 0.7f);
         }
 

@@ -23,10 +23,10 @@ public class TrackingDotController : MonoBehaviour {
         }
     }
 
-    public void Fire(Vector2 origPos2D, Vector2 _targePos2D) {
+    public void Fire(Vector2 origPos2D, Vector2 _targetPos2D) {
         // Both points use z = -20, so the dot moves only in x and y.
         transform.position = new Vector3(origPos2D.x, origPos2D.y, -20f);
-        targetPos3D = new Vector3(_targePos2D.x, _targePos2D.y, -20f);
+        targetPos3D = new Vector3(_targetPos2D.x, _targetPos2D.y, -20f);
         isFired = true;
     }
 }

@@ -823,10 +823,10 @@ public class UnitController : MonoBehaviour
     void EnableColliders(bool _enabled)
     {
         bodyCollider.enabled = _enabled;
-        AttackRangeController[] attackRangeCollider = GetComponentsInChildren<AttackRangeController>();
-        for (int i = 0; i < attackRangeCollider.Length; i++)
+        AttackRangeController[] attackRanges = GetComponentsInChildren<AttackRangeController>();
+        for (int i = 0; i < attackRanges.Length; i++)
         {
-            Collider2D attackCollider = attackRangeCollider[i].gameObject.GetComponent<Collider2D>();
+            Collider2D attackCollider = attackRanges[i].gameObject.GetComponent<Collider2D>();
             attackCollider.enabled = _enabled;
         }
     }
@@ -1376,10 +1376,10 @@ public class UnitController : MonoBehaviour
         // health. Failing that, they take the lowest health anywhere.
         if (targetObj == null)
         {
-            bool hasAnyAirTarget = false;
+            bool canAttackAir = false;
             for (int i = 0; i < unitData.attackCategories.Length; i++)
             {
-                if (unitData.attackCategories[i] == UnitCategory.Air) hasAnyAirTarget = true;
+                if (unitData.attackCategories[i] == UnitCategory.Air) canAttackAir = true;
             }
 
             int minHealthIdx = -1;
@@ -1428,7 +1428,7 @@ public class UnitController : MonoBehaviour
                         }
 
 
-                        if (hasAnyAirTarget && targetUnitController.unitData.category == UnitCategory.Air && laneController.id == targetUnitController.laneController.id)
+                        if (canAttackAir && targetUnitController.unitData.category == UnitCategory.Air && laneController.id == targetUnitController.laneController.id)
                         {
                             if (minDistAirIdx < 0 || minDistAir > dist)
                             {
@@ -1450,7 +1450,7 @@ public class UnitController : MonoBehaviour
             }
             else
             {
-                if (hasAnyAirTarget && minDistAirIdx >= 0)
+                if (canAttackAir && minDistAirIdx >= 0)
                 {
                     targetObj = targetList[minDistAirIdx];
                 }
@@ -1479,8 +1479,8 @@ public class UnitController : MonoBehaviour
         {
             for (int j = 0; j < matchSceneController.shipControllers.Length; j++)
             {
-                ShipController shipController = matchSceneController.shipControllers[j];
-                UnitController targetUnitController = shipController.GetUnitController(targetIDs[i]);
+                ShipController ship = matchSceneController.shipControllers[j];
+                UnitController targetUnitController = ship.GetUnitController(targetIDs[i]);
 
                 if (targetUnitController != null && targetUnitController.gameObject != null)
                 {
@@ -1684,7 +1684,7 @@ public class UnitController : MonoBehaviour
 
         if (unitData.attackModifiers.Length > 0)
         {
-            bool doAttackPerServer = false;
+            bool didAreaDamage = false;
             for (int i = 0; i < unitData.attackModifiers.Length; i++)
             {
                 switch (unitData.attackModifiers[i])
@@ -1699,7 +1699,7 @@ public class UnitController : MonoBehaviour
                     case AttackModifier.AreaOfEffectDamage:
                         applyDamageToEveryone();
                         ShowAttackIndicator();
-                        doAttackPerServer = true;
+                        didAreaDamage = true;
 
                         break;
                     // The attacker takes its own damage as well, but only when the target is in
@@ -1719,7 +1719,7 @@ public class UnitController : MonoBehaviour
                         break;
                 }
             }
-            if (!doAttackPerServer)
+            if (!didAreaDamage)
             {
                 targetObj.Damage(unitData.damage, this, isBackStab);
                 FireTrackingDot(transform.position, targetObj.transform.position);
