@@ -43,7 +43,7 @@ public class DeckSelectionManager : MonoBehaviour {
         var handTransform = GameObject.Find("Hand").transform;
         // The hand always has nine slots. It is read back from all children of "Hand" after they
         // are created.
-        for (int i = 0; i < 9; i++){
+        for (int i = 0; i < GameConstants.CARDS_PER_DECK; i++){
 			var holder = Instantiate(handCardPrefab);
             holder.transform.SetParent(handTransform, false);
         }
@@ -110,7 +110,7 @@ public class DeckSelectionManager : MonoBehaviour {
 	{
 		// Fills the hand with the first nine cards in level order. At least nine owned cards are
 		// needed.
-		for (int i = 0; i < 9; i++){
+		for (int i = 0; i < GameConstants.CARDS_PER_DECK; i++){
 			hand[i].Initialize(loadedCards[i].unitType, loadedCards[i].level, loadedCards[i].energyCost, loadedCards[i].image, false);
             if(!GameConstants.MULTIPLE_SIMILAR_CARDS_IN_DECK) {
              var card = FindCard(loadedCards[i].unitType);
@@ -130,7 +130,7 @@ public class DeckSelectionManager : MonoBehaviour {
         var cardsInHand = data.shipDatas[0].cardDatas
             .Select(x => loadedCards.First(y => x.unitType == y.unitType)).ToList();
         
-		for (int i = 0; i < 9; i++){
+		for (int i = 0; i < GameConstants.CARDS_PER_DECK; i++){
             if(i < cardsInHand.Count) {
                 hand[i].Initialize(cardsInHand[i].unitType, cardsInHand[i].level, cardsInHand[i].energyCost,
                                  cardsInHand[i].image, false); 

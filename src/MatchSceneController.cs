@@ -347,7 +347,7 @@ public class MatchSceneController : MonoBehaviour {
         }
 
         // Extra players are only logged. They stay in the list without a ship.
-        if (playerControllers.Count > 2)
+        if (playerControllers.Count > GameConstants.PLAYERS_PER_MATCH)
         {
             Debug.Log("Too many players connected to the server! There are: " + playerControllers.Count);
         }
@@ -383,7 +383,7 @@ public class MatchSceneController : MonoBehaviour {
             shipControllers[i].StartMatch();
         }
 
-        lightningTimer = 60.0f; 
+        lightningTimer = GameConstants.LIGHTNING_DELAY; 
     }
 
    
@@ -402,7 +402,7 @@ public class MatchSceneController : MonoBehaviour {
             lightningController = lightningObj.GetComponent<LightController>();
             lightningController.Initialize(null, null, -1, 0, isServer);
         }
-        lightningController.TurnOn(0.0f, false, true);
+        lightningController.TurnOn(GameConstants.LIGHTNING_DURATION, false, true);
     }
 
     /// <summary>
@@ -428,7 +428,7 @@ public class MatchSceneController : MonoBehaviour {
         // now wait till the server players disconnect
         float waitForClientDCStartTime = Time.time;
         // This polls every 0.1 s for up to 13.5 s, leaving early once every connection is closed.
-        while ((Time.time - waitForClientDCStartTime) < 13.5f)
+        while ((Time.time - waitForClientDCStartTime) < GameConstants.MATCH_ENDED_SERVER_DISCONNECT_DELAY)
         {
             // Make sure no clients are left in the list of active connections
             if (NetworkServer.connections.All(c => c == null || !c.isConnected))

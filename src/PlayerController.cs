@@ -259,7 +259,7 @@ public class PlayerController : NetworkBehaviour
         }
 
         float matchTime = matchSceneController.matchStateController.matchTime;
-        float newMatchTime = Mathf.Max(deployData.origMatchTime + 1f, matchTime + 0.1f);
+        float newMatchTime = Mathf.Max(deployData.origMatchTime + GameConstants.UNIT_DEPLOY_TARGET_DELAY, matchTime + GameConstants.UNIT_DEPLOY_MIN_BUFFER);
         
         matchSceneController.matchStateController.DeployUnitFromCard(deployData.unitType, ship, x, deployData.laneID, newMatchTime, true, deployData.cardID, deployData.newCardSortOrder);
     }

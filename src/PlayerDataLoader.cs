@@ -68,8 +68,8 @@ public class PlayerDataLoader {
         shipData.shipName = "Basic Ship " + playerUUID;
         //Logic to make sure there are enough cards
 
-        if (cardList.Length < 9) {
-            UnitType[] resized = new UnitType[9];
+        if (cardList.Length < GameConstants.CARDS_PER_DECK) {
+            UnitType[] resized = new UnitType[GameConstants.CARDS_PER_DECK];
             for (int i = 0; i < resized.Length; i++) {
                 if (i < cardList.Length) {
                     resized[i] = cardList[i];
@@ -84,7 +84,7 @@ public class PlayerDataLoader {
         shipData = AddCardsToShip(cardList, shipData);
 
         float sum = cardList.Sum(cardData => DataLoader.LoadUnitData(cardData).energyCost);
-        Debug.Log("Deck Average Cost: " + sum / 9);
+        Debug.Log("Deck Average Cost: " + sum / GameConstants.CARDS_PER_DECK);
         
         
 
@@ -102,8 +102,8 @@ public class PlayerDataLoader {
     /// <param name="shipData">Ship data.</param>
     private static ShipData AddCardsToShip(UnitType[] cardList, ShipData shipData) {
         //Adds all of the cards that were passed in, assumed that it's a full deck for now
-        shipData.cardDatas = new CardData[9];
-        for (int i = 0; i < 9; i++) {
+        shipData.cardDatas = new CardData[GameConstants.CARDS_PER_DECK];
+        for (int i = 0; i < GameConstants.CARDS_PER_DECK; i++) {
             CardData card = new CardData();
             card.id = i;
             card.unitType = cardList[i];

@@ -105,10 +105,10 @@ public class ShipController : MonoBehaviour {
         energyBarController.isAdjustWidthWithMaxBarValue = false;
         energyBarController.isShowBarLabel = true;
         // The cap starts at 10. IncrementHand can raise it for some hand types.
-        energyBarController.maxBarValue = 10f;               // max energy is always 10, never more
+        energyBarController.maxBarValue = GameConstants.ENERGY_MAX_AMOUNT;               // max energy is always 10, never more
         energyBarController.shipID = this.shipID;
         energyBarController.setBarColor(Color.yellow);
-        energyVal = 7f;
+        energyVal = GameConstants.ENERGY_INITIAL_AMOUNT;
         energyBarController.barValue = energyVal;
         prevEnergy = energy;
 
@@ -131,7 +131,7 @@ public class ShipController : MonoBehaviour {
         int direction = ( shipID == 0 ? -1 : 1 );
         float playerRotation = (shipID == 1 ? 180f : 0);
         for (int i = 0; i < GameConstants.LANE_Y_OFFSETS.Length; i++) {
-            float placeholderX = direction * 5.74f;
+            float placeholderX = direction * GameConstants.DOOR_X_OFFSET;
             GameObject placeholderObj 		= Instantiate (doorPlaceholderPrefab);
                 placeholderObj.transform.Rotate (new Vector3(0, playerRotation, 0));
 				placeholderObj.transform.position = new Vector3(placeholderX, GameConstants.LANE_Y_OFFSETS[i], -1f);
@@ -162,14 +162,14 @@ public class ShipController : MonoBehaviour {
 
         // Energy is reset to the starting 7 here as well as in Start, because Initialize may run
         // after Start.
-        energyVal = 7f;
+        energyVal = GameConstants.ENERGY_INITIAL_AMOUNT;
         prevEnergy = energy;
 
         if (energyBarController != null) {
             energyBarController.barValue = energyVal;
         }
 
-        energyPerSecond = 1f / 3f; // 1 energy every 3 seconds
+        energyPerSecond = GameConstants.ENERGY_PER_SECOND; // 1 energy every 3 seconds
 
         if (GameConstants.HAND_TYPE == HandType.RandomHand) {
             numCardsInHand = GameConstants.CARDS_PER_HAND;
@@ -187,8 +187,8 @@ public class ShipController : MonoBehaviour {
         {
             // Incremental types start with 5 cards in hand. Slot 9 means the discard pile is
             // empty.
-            numCardsInHand = 5;
-            discardStartIdx = 9;
+            numCardsInHand = GameConstants.CARDS_IN_INITIAL_HAND;
+            discardStartIdx = GameConstants.CARDS_PER_DECK;
         }
         else {
             Debug.LogWarning("Invalide HAND_TYPE: " + GameConstants.HAND_TYPE);
@@ -201,13 +201,13 @@ public class ShipController : MonoBehaviour {
             cardSortOrder = new List<int>();
             // Only the server picks the order of the 9 cards and sends it out. Clients receive it
             // through UpdateCardSortOrder.
-            for (int i=0; i<9; i++) {
+            for (int i=0; i<GameConstants.CARDS_PER_DECK; i++) {
                 cardSortOrder.Add(i);
             }
 
             // Cooldown hands keep the cards in deck order.
             if (GameConstants.HAND_TYPE != HandType.Cooldown) {
-                ShuffleCardOrder(0, 9, cardSortOrder);
+                ShuffleCardOrder(0, GameConstants.CARDS_PER_DECK, cardSortOrder);
             }
 
             matchStateController.UpdateCardSortOrder (this, cardSortOrder.ToArray(), 0f);
@@ -219,7 +219,7 @@ public class ShipController : MonoBehaviour {
             for (int lane = 0; lane < GameConstants.LANE_Y_OFFSETS.Length; lane++) {
                     // Doors are placed at the same x as the placeholders, so when a Door is
                     // deployed its placeholder can be hidden by lane index.
-                    float x = direction * 5.74f;
+                    float x = direction * GameConstants.DOOR_X_OFFSET;
                 matchStateController.DeployUnit (UnitType.Door, this, x, lane, null, 0f);
             }
         }
@@ -319,7 +319,7 @@ public class ShipController : MonoBehaviour {
                 if (matchStateController.status == MatchStatus.Overtime) {
                     // In Overtime energy refills at twice the Regulation rate. It is always capped
                     // at the bar's current maximum.
-                    energyVal = Mathf.Min(energyBarController.maxBarValue, energyVal + (Time.deltaTime * energyPerSecond * 2f));
+                    energyVal = Mathf.Min(energyBarController.maxBarValue, energyVal + (Time.deltaTime * energyPerSecond * GameConstants.ENERGY_OVERTIME_MULTIPLE));
                 }
                 else {
                     energyVal = Mathf.Min(energyBarController.maxBarValue, energyVal + (Time.deltaTime * energyPerSecond));
@@ -362,7 +362,7 @@ public class ShipController : MonoBehaviour {
         ) {
             // Each call doubles the refill rate. The base rate is 1/3 energy per second, so after
             // two calls it is 4/3.
-            energyPerSecond *= 2f;
+            energyPerSecond *= GameConstants.ENERGY_INCREMENT_MULTIPLE;
             if (GameConstants.HAND_TYPE == HandType.Incremental || GameConstants.HAND_TYPE == HandType.IncrementalEnergyCard) {
                 numCardsInHand++;
                 UpdateCardControllers();
@@ -370,9 +370,9 @@ public class ShipController : MonoBehaviour {
             if (GameConstants.HAND_TYPE == HandType.Incremental || GameConstants.HAND_TYPE == HandType.IncrementalEnergyMax) {
                 // The cap grows by 2 per call (10, 12, 14...). The bar is then scaled by max/10,
                 // so a cap of 12 draws at 1.2 times the base width.
-                energyBarController.maxBarValue = energyBarController.maxBarValue + 2;
+                energyBarController.maxBarValue = energyBarController.maxBarValue + GameConstants.ENERGY_MAX_INCREMENT;
                 var rectTransform = (RectTransform)energyBarObj.GetComponent<RectTransform>();
-                rectTransform.localScale = new Vector3((((float)energyBarController.maxBarValue) / 10), 1f, 1f);
+                rectTransform.localScale = new Vector3((((float)energyBarController.maxBarValue) / GameConstants.ENERGY_MAX_AMOUNT), 1f, 1f);
             }
         }
         else {
@@ -450,7 +450,7 @@ public class ShipController : MonoBehaviour {
             cardController.EnableCardDisplay(true);
         }
 
-        for(int i=numCardsInHand + GameConstants.NEXT_CARDS_SHOWN; i < 9; i++ ) {
+        for(int i=numCardsInHand + GameConstants.NEXT_CARDS_SHOWN; i < GameConstants.CARDS_PER_DECK; i++ ) {
             CardController cardController = cardControllers[cardSortOrder[i]];
             cardController.status = CardStatus.NotAvailable;
         }
@@ -536,7 +536,7 @@ public class ShipController : MonoBehaviour {
                 // In a RandomHand hand, only the cards behind the hand and preview are reshuffled. The
                 // visible cards keep their places.
                 int shuffleStartIdx = numCardsInHand + GameConstants.NEXT_CARDS_SHOWN;
-                ShuffleCardOrder(shuffleStartIdx, (9-shuffleStartIdx), tempCardSortOrder);
+                ShuffleCardOrder(shuffleStartIdx, (GameConstants.CARDS_PER_DECK-shuffleStartIdx), tempCardSortOrder);
                 deployData.newCardSortOrder = tempCardSortOrder.ToArray();
             }
             else {
@@ -553,9 +553,9 @@ public class ShipController : MonoBehaviour {
                 else {
                     // Shuffle and reset Discard pile
                     int shuffleStartIdx = numCardsInHand + GameConstants.NEXT_CARDS_SHOWN;
-                    ShuffleCardOrder(shuffleStartIdx, (9-shuffleStartIdx), tempCardSortOrder);
+                    ShuffleCardOrder(shuffleStartIdx, (GameConstants.CARDS_PER_DECK-shuffleStartIdx), tempCardSortOrder);
                     deployData.newCardSortOrder = tempCardSortOrder.ToArray();
-                    discardStartIdx = 9;
+                    discardStartIdx = GameConstants.CARDS_PER_DECK;
                 }
             }
 

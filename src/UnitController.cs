@@ -252,7 +252,7 @@ public class UnitController : MonoBehaviour
         hasRangeAttack = false;
         // The narrowest attack range wins, for example widths 3 and 5 give 3. A unit without
         // attack ranges gets 0.
-        float minAttackRangeWidth = 11.08f;
+        float minAttackRangeWidth = GameConstants.LANE_LENGTH;
         for (int i = 0; i < attackRangeControllers.Length; i++)
         {
             if (attackRangeControllers[i].type == AttackRangeType.Range)
@@ -336,7 +336,7 @@ public class UnitController : MonoBehaviour
             // Each tier below 3 shortens the range by VISION_RANGE_TIER_INCREMENT. Tier 3 gives a
             // range of 1.662 at an x of (1.662 - 0.554) / 2 = 0.554.
             newVisionRange = 1.662f - GameConstants.VISION_RANGE_TIER_INCREMENT * (3 - unitData.visionTier);
-            newXPos = (newVisionRange - 0.554f) / 2;
+            newXPos = (newVisionRange - GameConstants.SQUARE_LENGTH) / 2;
   
             Transform visionRange = transform.Find("VisionRange");
             if (visionRange != null)
@@ -1962,7 +1962,7 @@ public class UnitController : MonoBehaviour
         }
         else if (damageData.damage > 0 && isBackstab)
         {
-            health = health - damageData.damage * 3f;
+            health = health - damageData.damage * GameConstants.BACKSTAB_MULTIPLIER;
             animationController.ShowBackStabbedIcon();
         }
         else if (damageData.damage > 0)
