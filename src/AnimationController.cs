@@ -68,7 +68,7 @@ public class AnimationController : MonoBehaviour {
         UpdateDisplayBasedOnVisibility();
 
         GameObject HPBarPrefab              = AssetManagerController.assetManager.GetAssetGameObject("UnitHPBar");
-        GameObject hpBarInstance             = Object.Instantiate(HPBarPrefab) as GameObject;
+        GameObject hpBarInstance             = Object.Instantiate(HPBarPrefab);
         // Passing false keeps the prefab's local transform, so the local position set next is
         // relative to this unit.
         hpBarInstance.transform.SetParent(this.transform, false);
@@ -289,7 +289,7 @@ public class AnimationController : MonoBehaviour {
         }
 
         if (surprisedIconObj == null) {
-            surprisedIconObj = Object.Instantiate(surprisedIconPrefab) as GameObject;
+            surprisedIconObj = Object.Instantiate(surprisedIconPrefab);
             surprisedIconObj.transform.parent = this.transform;
             surprisedIconObj.transform.localPosition = new Vector3(-0.2f, 0.4f, -10f);
             surprisedIconObj.transform.Rotate(0, this.iconYRotation, 0);
@@ -308,7 +308,7 @@ public class AnimationController : MonoBehaviour {
 
     public void ShowBackStabbedIcon() {
         if (backstabbedIconObj == null) {
-            backstabbedIconObj = Object.Instantiate(backstabbedIconPrefab) as GameObject;
+            backstabbedIconObj = Object.Instantiate(backstabbedIconPrefab);
             backstabbedIconObj.transform.parent = this.transform;
             backstabbedIconObj.transform.localPosition = new Vector3(-0.15f, 0.3f, -10f);
             backstabbedIconObj.transform.Rotate(0, this.iconYRotation, 0);
@@ -331,7 +331,7 @@ public class AnimationController : MonoBehaviour {
             // Replaces any existing freeze icon, so repeated calls leave exactly one.
             Destroy(freezeIconObj);
         }
-        freezeIconObj = Object.Instantiate(freezeIconPrefab) as GameObject;
+        freezeIconObj = Object.Instantiate(freezeIconPrefab);
         freezeIconObj.transform.parent = this.transform;
         freezeIconObj.transform.localPosition = new Vector3(0, -0.4f, -10f);
         freezeIconObj.transform.Rotate(0, this.iconYRotation, 0);
@@ -351,7 +351,7 @@ public class AnimationController : MonoBehaviour {
     private void ShowTimerIcon(bool isShow) {
         if (isShow) {
             if (timerIconObj == null) {
-                timerIconObj = Object.Instantiate(timerIconPrefab) as GameObject;
+                timerIconObj = Object.Instantiate(timerIconPrefab);
                 // World position is set before parenting, so the icon keeps its place above the
                 // unit at that moment and is not turned by iconYRotation.
                 timerIconObj.transform.position = new Vector3(transform.position.x, transform.position.y + 0.45f, -10);
@@ -374,7 +374,7 @@ public class AnimationController : MonoBehaviour {
         if (confusedIconObj != null) {
             Destroy(confusedIconObj);
         }
-        confusedIconObj = Object.Instantiate(confusedIconPrefab) as GameObject;
+        confusedIconObj = Object.Instantiate(confusedIconPrefab);
         confusedIconObj.transform.parent = this.transform;
         confusedIconObj.transform.localPosition = new Vector3(0.2f, 0.4f, -10f);
         confusedIconObj.transform.Rotate(0, this.iconYRotation, 0);
@@ -392,7 +392,7 @@ public class AnimationController : MonoBehaviour {
         }
 
         if (distractedIconObj == null) {
-            distractedIconObj = Object.Instantiate(distractedIconPrefab) as GameObject;
+            distractedIconObj = Object.Instantiate(distractedIconPrefab);
             distractedIconObj.transform.position = new Vector3(transform.position.x + 0.2f, transform.position.y + 0.4f, -10);
             distractedIconObj.transform.parent = this.transform;
             // The local position set after parenting supersedes the world position set above.
@@ -416,7 +416,7 @@ public class AnimationController : MonoBehaviour {
             if (eyeIconObj != null) {
                 Destroy(eyeIconObj);
             }
-            eyeIconObj = Object.Instantiate(eyeIconPrefab) as GameObject;
+            eyeIconObj = Object.Instantiate(eyeIconPrefab);
             eyeIconObj.transform.position = new Vector3(transform.position.x, transform.position.y + 0.4f, -10);
             eyeIconObj.transform.parent = this.transform;
             eyeIconObj.transform.localPosition = new Vector3(0f, 0.4f, -10);
@@ -444,7 +444,7 @@ public class AnimationController : MonoBehaviour {
 
     public void ShowTrackedIcon() {
         if (dartIconObj == null) {
-            dartIconObj = Object.Instantiate(dartIconPrefab) as GameObject;
+            dartIconObj = Object.Instantiate(dartIconPrefab);
             dartIconObj.transform.parent = this.transform;
             dartIconObj.transform.localPosition = new Vector3(0, 0.6f, -10f);
             dartIconObj.transform.Rotate(0, this.iconYRotation, 0);
@@ -465,7 +465,7 @@ public class AnimationController : MonoBehaviour {
 
     public void ShowBoxIcon() {
         if (boxIconObj == null) {
-            boxIconObj = Object.Instantiate(boxIconPrefab) as GameObject;
+            boxIconObj = Object.Instantiate(boxIconPrefab);
             boxIconObj.transform.position = new Vector3(transform.position.x, transform.position.y + 0.45f, -10);
             boxIconObj.transform.parent = this.transform;
         }
@@ -482,7 +482,7 @@ public class AnimationController : MonoBehaviour {
 
     public void ShowKeyIcon() {
         if (keyIconObj == null) {
-            keyIconObj = Object.Instantiate(keyIconPrefab) as GameObject;
+            keyIconObj = Object.Instantiate(keyIconPrefab);
             keyIconObj.transform.parent = this.transform;
             // Unlike the other icons, the key icon is not rotated by iconYRotation.
             keyIconObj.transform.localPosition = new Vector3(0, 0.6f, -10f);

@@ -275,11 +275,10 @@ public class DeckSelectionManager : MonoBehaviour {
     }
 
     CardData [] GetCardData() {
-        var cardData = new CardData[9];
         int i= 0;
         // id is the hand slot index, 0 to 8, in slot order. The captured i increases once per
         // element, and ToArray runs the query once.
-        cardData = hand.Select(x => {
+        var cardData = hand.Select(x => {
             var c = new CardData();
             c.unitLevel = x.data.level;
             c.unitType = x.data.unitType;

@@ -114,9 +114,7 @@ public class LightController : MonoBehaviour {
     {
         // If the target unit is someone else's (or the light shines on both sides, or it has no owner), it's visible to me
         // Also only visible if it is NOT hiding or cloaked and it's light is on
-        bool isVisibleToMe = (((shipID == -1 || (shipID != targetUnitController.shipID || (shipID == targetUnitController.shipID && this.illuminationType == IlluminationType.BothSides))) && (targetUnitController.status != UnitStatus.Hiding && !targetUnitController.isCloaked && !targetUnitController.isObscured)) && this.isOn);
-
-        return isVisibleToMe;
+        return (((shipID == -1 || (shipID != targetUnitController.shipID || (shipID == targetUnitController.shipID && this.illuminationType == IlluminationType.BothSides))) && (targetUnitController.status != UnitStatus.Hiding && !targetUnitController.isCloaked && !targetUnitController.isObscured)) && this.isOn);
     }
 
     void FixedUpdate()

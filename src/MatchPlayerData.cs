@@ -1,9 +1,5 @@
-using 
-UnityEngine
-;
-using 
-System
-;
+using UnityEngine;
+using System;
 
 /// <summary>
 /// Serializable lets Unity's serializer save and send these public fields.

@@ -63,7 +63,7 @@ public class MatchSceneController : MonoBehaviour {
         laneControllers = new LaneController[GameConstants.LANE_Y_OFFSETS.Length];
         foreach (float y in GameConstants.LANE_Y_OFFSETS)
         {
-            GameObject laneObj = (GameObject) Instantiate(LanePrefab);
+            GameObject laneObj = Instantiate(LanePrefab);
             laneObj.transform.position = new Vector3(0, y, 0);
 
             // Set the sorting order
@@ -125,7 +125,7 @@ public class MatchSceneController : MonoBehaviour {
         // Generate units
         for (int i = 0; i < 2; i++)
         {
-            GameObject shipObj = (GameObject)Instantiate(ShipPrefab);
+            GameObject shipObj = Instantiate(ShipPrefab);
             ShipController shipController = shipObj.GetComponent<ShipController>();
 
             shipController.shipID = i;
@@ -397,7 +397,7 @@ public class MatchSceneController : MonoBehaviour {
         // Only create this if we need to show it on server or other client
         if (!lightningObj)
         {
-            lightningObj = (GameObject)Instantiate(lightningPrefab);
+            lightningObj = Instantiate(lightningPrefab);
             lightningObj.transform.position = new Vector3(0, 0.35f, -30.0f);
             lightningController = lightningObj.GetComponent<LightController>();
             lightningController.Initialize(null, null, -1, 0, isServer);
@@ -480,7 +480,7 @@ public class MatchSceneController : MonoBehaviour {
         {
             if (speedUpObj == null)
             {
-                speedUpObj = (GameObject)Instantiate(speedUpPrefab);
+                speedUpObj = Instantiate(speedUpPrefab);
                 speedUpObj.transform.position = new Vector3(0, 0.35f, -50.0f);
             }
 

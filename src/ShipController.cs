@@ -140,7 +140,7 @@ public class ShipController : MonoBehaviour {
 
         // Create cards
         for (int i=0; i < cardData.Length; i++) {
-            GameObject cardObj = Instantiate(cardPrefab) as GameObject;
+            GameObject cardObj = Instantiate(cardPrefab);
             CardController cardController = cardObj.GetComponent<CardController>();
             cardController.Initialize(this, cardData[i]);
             cardControllers.Add(cardController);
@@ -214,7 +214,6 @@ public class ShipController : MonoBehaviour {
             UpdateCardControllers();
 
             // DEPLOY DOORS before the match starts
-            GameObject doorPrefab = AssetManagerController.assetManager.GetAssetGameObject ("Door");
             int direction = ( shipID == 0 ? -1 : 1 );
             for (int lane = 0; lane < GameConstants.LANE_Y_OFFSETS.Length; lane++) {
                     // Doors are placed at the same x as the placeholders, so when a Door is
@@ -371,8 +370,8 @@ public class ShipController : MonoBehaviour {
                 // The cap grows by 2 per call (10, 12, 14...). The bar is then scaled by max/10,
                 // so a cap of 12 draws at 1.2 times the base width.
                 energyBarController.maxBarValue = energyBarController.maxBarValue + GameConstants.ENERGY_MAX_INCREMENT;
-                var rectTransform = (RectTransform)energyBarObj.GetComponent<RectTransform>();
-                rectTransform.localScale = new Vector3((((float)energyBarController.maxBarValue) / GameConstants.ENERGY_MAX_AMOUNT), 1f, 1f);
+                var rectTransform = energyBarObj.GetComponent<RectTransform>();
+                rectTransform.localScale = new Vector3(energyBarController.maxBarValue / GameConstants.ENERGY_MAX_AMOUNT, 1f, 1f);
             }
         }
         else {
@@ -410,7 +409,7 @@ public class ShipController : MonoBehaviour {
         for (int i=0; i < numCardsInHand; i++) {
             CardController cardController = cardControllers[cardSortOrder[i]];
             cardController.transform.localScale = new Vector3(1f, 1f, 1f);
-            float x = cardStartX + ((float)i + 0.5f) * (cardController.bounds.size.x + cardGutter);
+            float x = cardStartX + (i + 0.5f) * (cardController.bounds.size.x + cardGutter);
 
             // If the card is currently being moved, do not move it's position.
             // It is still in the previous position until we can confirm the move with the server.
@@ -442,7 +441,7 @@ public class ShipController : MonoBehaviour {
             CardController cardController = cardControllers[cardSortOrder[i]];
             cardController.transform.localScale = new Vector3(0.6f, 0.6f, 1f);
             
-            float shownX = cardStartX + ((float)i + 0.5f) * (cardController.bounds.size.x + 0.3f);
+            float shownX = cardStartX + (i + 0.5f) * (cardController.bounds.size.x + 0.3f);
             cardController.transform.position = new Vector3(shownX,
                                                             cardShownY,
                                                             -5f);
@@ -609,7 +608,7 @@ public class ShipController : MonoBehaviour {
         Debug.Log ("ProcessUnitStateChange: " + unitStateMsg.type + " (" + shipID + ":" + unitStateMsg.unitID + ") @ " + unitStateMsg.matchTime.ToString("N3")  + " currentMatchTime: " + matchStateController.matchTime.ToString("N3"));
         
         if (unitStateMsg.type == UnitStateMsg.MsgType.DeployCardUnit) {
-            UnitController unitController = DeployUnit (unitStateMsg.unitID, unitStateMsg.unitType, unitStateMsg.shipID, unitStateMsg.x, unitStateMsg.laneID, unitStateMsg.randomInts );
+            DeployUnit (unitStateMsg.unitID, unitStateMsg.unitType, unitStateMsg.shipID, unitStateMsg.x, unitStateMsg.laneID, unitStateMsg.randomInts );
             DeployCard(unitStateMsg.cardID, unitStateMsg.newCardSortOrder);
         }
         else if (unitStateMsg.type == UnitStateMsg.MsgType.DeployCard) {
@@ -732,7 +731,7 @@ public class ShipController : MonoBehaviour {
     /// </summary>
     private UnitController DeployUnit (int unitID, UnitType unitType, int origShipID, float origDestX, int laneID, int[] randomInts) {
         GameObject templateGameObject = AssetManagerController.assetManager.GetAssetGameObject(unitType.ToString());
-        GameObject unitGameObject = Instantiate(templateGameObject) as GameObject;
+        GameObject unitGameObject = Instantiate(templateGameObject);
         UnitController unitController = unitGameObject.GetComponent<UnitController>();
         unitControllers.Add(unitController);
         
