@@ -68,7 +68,7 @@ public class AnimationController : MonoBehaviour {
         UpdateDisplayBasedOnVisibility();
 
         GameObject HPBarPrefab              = AssetManagerController.assetManager.GetAssetGameObject("UnitHPBar");
-        GameObject hpBarInstance             = Object.Instantiate(HPBarPrefab);
+        GameObject hpBarInstance            = Object.Instantiate(HPBarPrefab);
         // Passing false keeps the prefab's local transform, so the local position set next is
         // relative to this unit.
         hpBarInstance.transform.SetParent(this.transform, false);
