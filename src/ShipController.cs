@@ -105,7 +105,7 @@ public class ShipController : MonoBehaviour {
         energyBarController.isAdjustWidthWithMaxBarValue = false;
         energyBarController.isShowBarLabel = true;
         // The cap starts at 10. IncrementHand can raise it for some hand types.
-        energyBarController.maxBarValue = GameConstants.ENERGY_MAX_AMOUNT;               // max energy is always 10, never more
+        energyBarController.maxBarValue = GameConstants.ENERGY_MAX_AMOUNT;
         energyBarController.shipID = this.shipID;
         energyBarController.setBarColor(Color.yellow);
         energyVal = GameConstants.ENERGY_INITIAL_AMOUNT;
